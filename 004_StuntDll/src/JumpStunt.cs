@@ -376,10 +376,8 @@ namespace StuntDll
 
                     DrawTextBounds(g, font, text, cText, rec.X, rec.Y, iXoffset1, iYoffset1, StringFormatFlags.FitBlackBox);
 
-                    if (TextSignPosition >= 1000)
-                    {
-                        this.ProFinalFlag = true;
-                    }
+                    // Only the last frame sent, whose next step would reach 1000, is final.
+                    this.ProFinalFlag = TextSignPosition + 20 + n >= 1000;
                     // A handler must be attached before rendering, because the event is raised
                     // without a null check.
                     SendImage(bmp, TextSignPosition, ProFinalFlag, iFrames);
@@ -531,10 +529,7 @@ namespace StuntDll
 
                     DrawTextBounds(g, font, text, cText, rec.X, rec.Y, iXoffset1, iYoffset1, StringFormatFlags.DirectionVertical);
 
-                    if (this.TextSignPosition >= 1000)
-                    {
-                        this.ProFinalFlag = true;
-                    }
+                    this.ProFinalFlag = this.TextSignPosition + 20 + n >= 1000;
                     SendImage(bmp, TextSignPosition, ProFinalFlag, iFrames);
                 }
             }

@@ -65,13 +65,14 @@ namespace LedSignActiveX
                 // One slot longer than the frame count, because PageNum is read after the
                 // increment and can reach frameCount - 1 at most.
                 delays = new int[frameCount + 1];
-                // Tag 0x5100 holds one 4-byte frame delay per frame; it is read only for GIF
-                // files.
+                // Tag 0x5100 holds one 4-byte frame delay per frame under GDI+, and only the
+                // active frame's under Mono, which then serves every frame; it is read only for
+                // GIF files.
                 System.Drawing.Imaging.PropertyItem delayPropertyItem = _AnimateImage.GetPropertyItem(TIFFPropertyTag);
                 byte[] bytes = delayPropertyItem.Value;
                 for (int i = 0; i <= frameCount - 1; i++)
                 {
-                    delays[i] = BitConverter.ToInt32(bytes, i * 4);
+                    delays[i] = BitConverter.ToInt32(bytes, (i * 4) % bytes.Length);
                 }
             }
             if (iStopFlag == 1)
@@ -94,12 +95,11 @@ namespace LedSignActiveX
                         PageNum++;
                         if (iStopFlag == 1)
                             return;
-                        // Reaching the last index stops this pass and rewinds to frame 0, so the
-                        // last selected frame is never handed to the subscriber.
+                        // Reaching the last index rewinds to frame 0 for the next pass; the last
+                        // selected frame is still handed to the subscriber.
                         if (PageNum == frameCount)
                         {
                             PageNum = 0;
-                            return;
                         }
                         // This throws if nobody has subscribed to OnRenderFrame.
                         OnRenderFrame.Invoke(_AnimateImage, new EventArgs());
@@ -161,7 +161,7 @@ namespace LedSignActiveX
                 byte[] bytes = delayPropertyItem.Value;
                 for (int i = 0; i <= frameCount - 1; i++)
                 {
-                    delays[i] = BitConverter.ToInt32(bytes, i * 4);
+                    delays[i] = BitConverter.ToInt32(bytes, (i * 4) % bytes.Length);
                 }
                 t.Enabled = true;
                 
@@ -206,8 +206,6 @@ namespace LedSignActiveX
                     if (PageNum == frameCount)
                     {
                         PageNum = 0;
-
-                        return;
                     }
                     OnRenderFrame.Invoke(_AnimateImage, new EventArgs());
                     if (iFileType == 0)

@@ -4,10 +4,11 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;
 using System.Windows.Forms;
+using LedSignActiveX;
 
 namespace LogoWnd
 {
-    public class LogoWnd : UserControl
+    public class LogoWnd : UserControl, ICSSExplorerInterface
     {
         //**********************************define enum ****************
         private enum enum_LedSignColorType
@@ -47,9 +48,15 @@ namespace LogoWnd
 
         private int m_iSignColorGrayType;                       //显示类型。默认是单色
         public int m_iPreviewAllStopFlag;                      //是否停止全部预览的标记
+
+        private RenderAnimate m_RenderAnimate;                 //动画播放器
         
         protected override void Dispose(bool disposing)
         {
+            if (disposing && m_RenderAnimate != null)
+            {
+                m_RenderAnimate.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -152,6 +159,35 @@ namespace LogoWnd
             // Changing the grid reapplies the current zoom so that the control size follows the
             // new pixel count.
             setZoom(m_iMultiple);
+        }
+
+        public void setAdapterDllPtr(IntPtr i_AdapterDllPtr)
+        {
+            m_AdapterDllPtr = i_AdapterDllPtr;
+        }
+
+        /// <summary>
+        /// Plays a .gif, .tiff or .xrs animation in the preview on RenderAnimate's timer, so the
+        /// window stays live. A new file releases the player of the previous one.
+        /// </summary>
+        public void PlayAnimate(string strAnimateFilePathName)
+        {
+            if (m_RenderAnimate != null)
+            {
+                m_RenderAnimate.Dispose();
+            }
+            m_RenderAnimate = new RenderAnimate(strAnimateFilePathName, 1);
+            // The frame is copied, as the player moves the shared image on to its next frame.
+            m_RenderAnimate.OnRenderFrame += (sender, e) => RendImageToMemoryBmp(new Bitmap((Image)sender));
+            m_RenderAnimate.PlayAnimateByThread();
+        }
+
+        public void StopAnimate()
+        {
+            if (m_RenderAnimate != null)
+            {
+                m_RenderAnimate.StopAnimate();
+            }
         }
 
         public void RenderLogoImage(string strLogoImageFilePathName)

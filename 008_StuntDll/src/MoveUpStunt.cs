@@ -3,7 +3,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
-using GradientBkStunt;
 
 namespace StuntDll
 {

@@ -288,9 +288,9 @@ namespace StuntDll
                         {
                         c = GetColorFromPosition(TextSignPosition);
                         }
-                    // Offsets are given relative to the bitmap centre minus half its size. That
-                    // cancels here, since no translate is applied in this layout.
-                    DrawTextBounds(g, font, text, c, rectTxt.X, rectTxt.Y, ixoffset - bmp.Width/2, iyoffset - bmp.Height/2,
+                    // No translate is applied in this layout, so the centring offsets are given
+                    // as they are.
+                    DrawTextBounds(g, font, text, c, rectTxt.X, rectTxt.Y, ixoffset, iyoffset,
                                    StringFormatFlags.FitBlackBox);
                     // The flag marks the last position reached with the current step, not always
                     // 71. For step 3 it is 69.

@@ -116,8 +116,10 @@ namespace StuntDll
                 {
 
                     graphics.ResetTransform();
-                    // Flipping the Y axis mirrors the text upside down; every Y coordinate passed
-                    // to DrawString is negated.
+                    // Flipping the Y axis mirrors the text upside down; the flipped axis is moved
+                    // down by the bitmap height, so a Y passed to DrawString lands at height - Y
+                    // and the centred text stays inside the bitmap.
+                    graphics.TranslateTransform(0, this.bmp.Height);
                     graphics.ScaleTransform(1, -1);
                     graphics.DrawString(text, font, redBrush, new PointF((tiffheight - stringSize.Width) / 2,
                                                                          (tiffwidth - stringSize.Height) / 2));
@@ -135,7 +137,7 @@ namespace StuntDll
         {
             // first, create a dummy bitmap just to get a graphics object
 
-            Bitmap bmp = new Bitmap(5, 5);
+            bmp = new Bitmap(5, 5);
             Graphics g = Graphics.FromImage(bmp);
             SizeF stringSize = g.MeasureString(text, font);
             g.Dispose();
@@ -147,8 +149,7 @@ namespace StuntDll
             int tiffheight = (int)iTiffWidth;
             int tiffwidth = (int)iTiffHeight;
 
-            // This assigns the local bmp, which hides the field, so the field keeps its earlier
-            // image after this method.
+            // The field receives the panel-sized image, as in the horizontal layout.
             bmp = new Bitmap(bmp, new Size(tiffheight, tiffwidth));
 
             XTripFlag = tiffheight;
