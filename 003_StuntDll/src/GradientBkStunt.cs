@@ -34,8 +34,9 @@ namespace StuntDll
 			g.FillRectangle(brush, 0, 0, width, height);
 			brush.Dispose();
 
-			// Two pixels a frame, wrapping once the gradient has moved a whole period.
-			iBkPosition = (iBkPosition + 2) % System.Math.Max(width, height);
+			// Two pixels a frame, wrapping once the gradient has moved a whole period along x
+			// (along y for the vertical type), so the wrap does not show.
+			iBkPosition = (iBkPosition + 2) % ((type == 1) ? height : width);
 		}
 	}
 }
