@@ -177,8 +177,17 @@ namespace LogoWnd
                 m_RenderAnimate.Dispose();
             }
             m_RenderAnimate = new RenderAnimate(strAnimateFilePathName, 1);
-            // The frame is copied, as the player moves the shared image on to its next frame.
-            m_RenderAnimate.OnRenderFrame += (sender, e) => RendImageToMemoryBmp(new Bitmap((Image)sender));
+            // The frame is copied on the player's timer thread, as the player moves the shared image
+            // on to its next frame. Once the control has a window, the copy is rendered on the
+            // control's own thread, since Windows Forms may not be touched from a second thread.
+            m_RenderAnimate.OnRenderFrame += (sender, e) =>
+            {
+                Bitmap frame = new Bitmap((Image)sender);
+                if (IsHandleCreated)
+                    BeginInvoke((MethodInvoker)(() => RendImageToMemoryBmp(frame)));
+                else
+                    RendImageToMemoryBmp(frame);
+            };
             m_RenderAnimate.PlayAnimateByThread();
         }
 
