@@ -229,7 +229,8 @@ namespace LedSign.Tests
 
 			// Background type 0: snowflakes, coloured from a soft palette, fall over the picture.
 			Frames snow = Frames.Render("UpDownStunt", "Hi", width, height, 0);
-			Assert.NotEmpty(Frames.Where(snow.Images[60], c => !Frames.IsBack(c) && !Frames.IsInk(c)));
+			// Flakes start at random places and times, so any frame from the thirtieth on may show them.
+			Assert.Contains(snow.Images.Skip(30), frame => Frames.Where(frame, c => !Frames.IsBack(c) && !Frames.IsInk(c)).Count > 0);
 		}
 	}
 }
