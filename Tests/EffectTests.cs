@@ -66,6 +66,11 @@ namespace LedSign.Tests
 			}
 			Assert.NotEmpty(chevrons[0]);
 			Assert.True(chevrons[1].Min(p => p.Y) > chevrons[0].Min(p => p.Y));
+
+			// Type -1: all 17 strips at once, across the whole width.
+			List<List<Point>> still = new List<List<Point>>();
+			Assert.Equal(new List<int> { -1 }, Sweep(new Neon(), -1, 64, 32, -1, still));
+			Assert.Contains(still[0], p => p.X > 60);
 		}
 
 		[Fact]
@@ -77,9 +82,13 @@ namespace LedSign.Tests
 			Assert.Equal(35, codes.Count);
 			Assert.Equal(32, strips[5].Count(p => p.Y == strips[5][0].Y));
 
+			// Types -1 and 2 draw all their bars in one call, down and across the surface.
 			List<List<Point>> bars = new List<List<Point>>();
 			Assert.Equal(new List<int> { 2 }, Sweep(new Neon(), 2, 32, 64, 2, bars));
-			Assert.NotEmpty(bars[0]);
+			Assert.Contains(bars[0], p => p.X > 28);
+			List<List<Point>> still = new List<List<Point>>();
+			Assert.Equal(new List<int> { -1 }, Sweep(new Neon(), -1, 32, 64, -1, still));
+			Assert.Contains(still[0], p => p.Y > 60);
 		}
 
 		[Fact]

@@ -130,13 +130,16 @@ namespace LedSign.Tests
 		}
 
 		[Theory]
-		[InlineData("three.gif")]
-		[InlineData("three.tiff")]
-		public void AnimationPlaysEveryFrameUntilStopped(string file)
+		[InlineData("three.gif", ".gif")]
+		[InlineData("three.tiff", ".tiff")]
+		[InlineData("three.tiff", ".tif")]
+		public void AnimationPlaysEveryFrameUntilStopped(string file, string extension)
 		{
 			LogoWnd.LogoWnd wnd = Preview(4, 4, 1);
 			HashSet<int> seen = new HashSet<int>();
-			wnd.PlayAnimate(Data(file));
+			string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + extension);
+			File.Copy(Data(file), path);
+			wnd.PlayAnimate(path);
 			DateTime end = DateTime.Now.AddSeconds(5);
 			while (!(seen.Contains(Color.Red.ToArgb()) && seen.Contains(Color.Lime.ToArgb()) && seen.Contains(Color.Blue.ToArgb())) && DateTime.Now < end)
 			{

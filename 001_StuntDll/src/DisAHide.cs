@@ -117,6 +117,9 @@ namespace StuntDll
             baseg.DrawRectangle(Pens.DarkBlue, rectF.X, rectF.Y, rectF.Width, rectF.Height);
 
             gPath.Dispose();
+            fmt.Dispose();
+            baseg.Dispose();
+            basebmp.Dispose();
 
             // The casts truncate, so a fractional width rounds down by up to one pixel.
             Rectangle rect = new Rectangle((int)rectF.X, (int)rectF.Y, (int)rectF.Width, (int)rectF.Height);
@@ -153,7 +156,10 @@ namespace StuntDll
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 
             // HighQuality smoothing is on only for the fill and is then restored.
-            g.FillPath(new SolidBrush(crText), gPath);
+            using (SolidBrush brush = new SolidBrush(crText))
+                g.FillPath(brush, gPath);
+            gPath.Dispose();
+            fmt.Dispose();
 
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
         }
@@ -306,8 +312,9 @@ namespace StuntDll
                         iWidthOffset, iHeightOffset, StringFormatFlags.FitBlackBox);
 
 
-                    // The final flag is raised on the frame whose position reaches 75.
-                    if (TextSignPosition >= SpeedFinalFramesCount)
+                    // The final flag is raised on the last frame, the one whose next step would
+                    // pass 75.
+                    if (TextSignPosition + SpeedDelay > SpeedFinalFramesCount)
                         ProFinalFlag = true;
 
                     // The same bmp instance is passed every frame and redrawn on the next pass, so
@@ -440,7 +447,7 @@ namespace StuntDll
                         iWidthOffset, iHeightOffset, StringFormatFlags.DirectionVertical);
 
 
-                    if (TextSignPosition >= SpeedFinalFramesCount)
+                    if (TextSignPosition + SpeedDelay > SpeedFinalFramesCount)
                         ProFinalFlag = true;
 
                     SendImage(bmp, TextSignPosition, ProFinalFlag, SpeedFrames);

@@ -125,6 +125,9 @@ namespace StuntDll
             g.DrawRectangle(Pens.DarkBlue, recBounds.X, recBounds.Y, recBounds.Width, recBounds.Height);
 
             gPath.Dispose();
+            format.Dispose();
+            g.Dispose();
+            img.Dispose();
 
             // Casting truncates each value toward zero, so the box can be up to a pixel smaller
             // than the path.
@@ -159,7 +162,10 @@ namespace StuntDll
             gPath.AddString(text, font.FontFamily, (int)font.Style, font.Size, Point.Round(sFpoint), format);
 
 
-            g.FillPath(new SolidBrush(crText), gPath);
+            using (SolidBrush brush = new SolidBrush(crText))
+                g.FillPath(brush, gPath);
+            gPath.Dispose();
+            format.Dispose();
 
         }
 

@@ -18,7 +18,7 @@ namespace LedSignActiveX
 
     private int iStopFlag;
     
-    private int iFileType;
+    private int iFileType = 1;
     private int[] delays;
     public event UserRequest OnRenderFrame;
 
@@ -38,7 +38,7 @@ namespace LedSignActiveX
             }
             else if (string.Compare(strExt, ".tiff") == 0 || string.Compare(strExt, ".xrs") == 0)
             {
-                // Any other extension keeps type 0 and is treated as a GIF.
+                // Any other extension keeps type 1: only a GIF has frame delays to read.
                 iFileType = 1;
             }
             // The timer path is wired only when iThreadFlag is 1; otherwise PlayAnimateByThread
@@ -62,8 +62,7 @@ namespace LedSignActiveX
             int TIFFPropertyTag = 0x5100;
             if (iFileType == 0)
             {
-                // One slot longer than the frame count, because PageNum is read after the
-                // increment and can reach frameCount - 1 at most.
+                // One slot longer than the frame count; each frame waits with its own delay.
                 delays = new int[frameCount + 1];
                 // Tag 0x5100 holds one 4-byte frame delay per frame under GDI+, and only the
                 // active frame's under Mono, which then serves every frame; it is read only for
@@ -92,6 +91,7 @@ namespace LedSignActiveX
                         if (iStopFlag == 1)
                             return;
                         _AnimateImage.SelectActiveFrame(frameDimension, PageNum);
+                        int iShown = PageNum;
                         PageNum++;
                         if (iStopFlag == 1)
                             return;
@@ -107,9 +107,9 @@ namespace LedSignActiveX
                         {
                             // GIF delays are stored in hundredths of a second, so 5 becomes 50 ms;
                             // 10 ms is taken off, giving a 40 ms sleep.
-                            if ((delays[PageNum] * 10) >= 10)
+                            if ((delays[iShown] * 10) >= 10)
                             {
-                                System.Threading.Thread.Sleep(delays[PageNum] * 10 - 10);
+                                System.Threading.Thread.Sleep(delays[iShown] * 10 - 10);
                             }
                             else
                             {
@@ -141,9 +141,12 @@ namespace LedSignActiveX
             if (_AnimateImage != null)
             {
                 // Setting the stop flag before disposing lets a loop that is still running leave
-                // at its next check.
-                iStopFlag = 1;
-                _AnimateImage.Dispose();
+                // at its next check; the lock waits for a frame switch in progress.
+                lock (_AnimateImage)
+                {
+                    iStopFlag = 1;
+                    _AnimateImage.Dispose();
+                }
             }
         }
         #region 使用线程定时来实现动画效果
@@ -199,6 +202,7 @@ namespace LedSignActiveX
                     if (iStopFlag == 1)
                         return;
                     _AnimateImage.SelectActiveFrame(frameDimension, PageNum);
+                    int iShown = PageNum;
                     PageNum++;
 
                     if (iStopFlag == 1)
@@ -210,9 +214,9 @@ namespace LedSignActiveX
                     OnRenderFrame.Invoke(_AnimateImage, new EventArgs());
                     if (iFileType == 0)
                     {
-                        if ((delays[PageNum] * 10) >= 10)
+                        if ((delays[iShown] * 10) >= 10)
                         {
-                            System.Threading.Thread.Sleep(delays[PageNum] * 10 - 10);
+                            System.Threading.Thread.Sleep(delays[iShown] * 10 - 10);
                         }
                         else
                         {

@@ -131,6 +131,9 @@ namespace StuntDll
             RectangleF rectTextpath = path.GetBounds();
             g1.DrawRectangle(Pens.DarkBlue, rectTextpath.X, rectTextpath.Y, rectTextpath.Width, rectTextpath.Height);
             path.Dispose();
+            fmt.Dispose();
+            g1.Dispose();
+            tempbmp.Dispose();
 
             Rectangle rect = new Rectangle((int)rectTextpath.X, (int)rectTextpath.Y, (int)rectTextpath.Width, (int)rectTextpath.Height);
             return rect;
@@ -154,7 +157,10 @@ namespace StuntDll
             g.MeasureCharacterRanges(text, font, new RectangleF(0f, 0f, 5000f, 5000f), fmt);
             GraphicsPath path = new GraphicsPath();
             path.AddString(text, font.FontFamily, (int)font.Style, font.Size, Point.Round(f), fmt);
-            g.FillPath(new SolidBrush(crText), path);
+            using (SolidBrush brush = new SolidBrush(crText))
+                g.FillPath(brush, path);
+            path.Dispose();
+            fmt.Dispose();
             g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.Default;
         }
        
@@ -281,10 +287,10 @@ namespace StuntDll
                     iY = (iTiffHeight - argRult.Height) / 2;
                 }
                 // The loop runs 45 steps past the text length, so the tail scrolls fully off the
-                // sign before the last frame is sent. With a step of 2, the position can overshoot
-                // the bound by one and still end the loop. If the background direction is not 0 or
-                // 1 in gradient mode, the method returns inside the loop and no final frame is
-                // ever sent.
+                // sign before the last frame is sent. If the background direction is not 0 or 1 in
+                // gradient mode, the method returns inside the loop and no final frame is ever
+                // sent.
+                ProFinalFlag = false;
                 for (TextSignPosition = 0; TextSignPosition <= iTextFullWidth + 45; TextSignPosition += iMoveCount)
                 {
                     if (iBackgroundType == 0)
@@ -329,12 +335,11 @@ namespace StuntDll
 
                     DrawTextBounds(g, font, text, cCol, argRult.X, argRult.Y,
                         iX + bmp.Width - iTextSignPosition, iY, StringFormatFlags.FitBlackBox);
-                    if (TextSignPosition >= iTextFullWidth + 45)
+                    if (TextSignPosition + iMoveCount > iTextFullWidth + 45)
                         ProFinalFlag = true;
                     // The timing value sent with every frame comes from iMovSpeed: speeds 0 to 17
                     // give 67 - 3*speed (speed 5 gives 52), and speeds 18 and 19 give 1. The final
-                    // flag is set only on the last pass and is never cleared on this instance, so
-                    // a later render on the same object reports every frame as final.
+                    // flag is set only on the last pass, whose next step would pass the bound.
                     SendImage(bmp, TextSignPosition, ProFinalFlag, iFrames);
                 }
             }
@@ -434,6 +439,7 @@ namespace StuntDll
                     iX = (iTiffWidth - argRult.Width) / 2;
                     iY = 0;
                 }
+                ProFinalFlag = false;
                 for (TextSignPosition = 0; TextSignPosition <= iTextFullWidth + 45; TextSignPosition += iMoveCount)
                 {
                     if (iBackgroundType == 0)
@@ -474,7 +480,7 @@ namespace StuntDll
                         iTextSignPosition = iTextFullWidth;
                     DrawTextBounds(g, font, text, cCol, argRult.X, argRult.Y,
                         iX, iY+bmp.Height-iTextSignPosition, StringFormatFlags.DirectionVertical);
-                    if (TextSignPosition >= iTextFullWidth + 45)
+                    if (TextSignPosition + iMoveCount > iTextFullWidth + 45)
                         ProFinalFlag = true;
                     SendImage(bmp, TextSignPosition, ProFinalFlag, iFrames);
                 }

@@ -89,9 +89,8 @@ namespace StuntDll
                             brush.InterpolationColors = blend;
                             g.FillRectangle(brush, rect);
                             brush.Dispose();
-                            return -1;
                         }
-                        break;
+                        return -1;
                     }
                     case 0:
                     {
@@ -254,14 +253,18 @@ namespace StuntDll
                                 // are (0,0), (0,100), (200,500), (300,500), (500,100), (500,0),
                                 // (300,400), (200,400).
                                 path.AddPolygon(new Point[] { new Point(0, 0), new Point(0, point.Y / 5), new Point((point.X * 2) / 5, point.Y), new Point((point.X * 3) / 5, point.Y), new Point(point.X, point.Y / 5), new Point(point.X, 0), new Point((point.X * 3) / 5, (point.Y * 4) / 5), new Point((point.X * 2) / 5, (point.Y * 4) / 5) });
-                                brush = new SolidBrush(colorArray[i % 9]);
+                                brush.Dispose();
+                                brush = new SolidBrush(colorArray[i % colorArray.Length]);
                                 g.FillPath(brush, path);
+                                path.Dispose();
+                                region.Dispose();
                             }
                         }
                         else
                         {
                             this.YLine = -2 * point.Y;
                         }
+                        brush.Dispose();
                         break;
                     }
                     default:
@@ -303,9 +306,8 @@ namespace StuntDll
                             brush.InterpolationColors = blend;
                             g.FillRectangle(brush, rect);
                             brush.Dispose();
-                            return -1;
                         }
-                        break;
+                        return -1;
                     }
                     case 0:
                     {
@@ -370,9 +372,8 @@ namespace StuntDll
                             brush.InterpolationColors = blend;
                             g.FillRectangle(brush, rect);
                             brush.Dispose();
-                            return 2;
                         }
-                        break;
+                        return 2;
                     }
                     case 1:
                     {
@@ -441,12 +442,17 @@ namespace StuntDll
                                 g.TranslateTransform(0f, (float) (point.Y / 5));
                                 GraphicsPath path = new GraphicsPath();
                                 path.AddPolygon(new Point[] { new Point(0, 0), new Point(0, point.Y / 5), new Point((point.X * 2) / 5, point.Y), new Point((point.X * 3) / 5, point.Y), new Point(point.X, point.Y / 5), new Point(point.X, 0), new Point((point.X * 3) / 5, (point.Y * 4) / 5), new Point((point.X * 2) / 5, (point.Y * 4) / 5) });
-                                brush = new SolidBrush(colorArray[i % 9]);
+                                brush.Dispose();
+                                brush = new SolidBrush(colorArray[i % colorArray.Length]);
                                 g.FillPath(brush, path);
+                                path.Dispose();
+                                region.Dispose();
                             }
+                            brush.Dispose();
                             break;
                         }
                         this.YLine = -2 * point.Y;
+                        brush.Dispose();
                         break;
                     }
                     default:
