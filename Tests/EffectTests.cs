@@ -124,6 +124,8 @@ namespace LedSign.Tests
 				fire.DrawAllFireWorks();
 				fire.DrawAllFireWorks();
 				Assert.True(Frames.IsInk(bmp.GetPixel(60, 70)));
+				// Each step paints over the spark's last place.
+				Assert.True(Frames.IsBack(bmp.GetPixel(60, 90)));
 				Assert.Empty(Frames.Where(bmp, c => !Frames.IsBack(c) && !Frames.IsInk(c)));
 
 				for (int i = 0; i < 15; i++)

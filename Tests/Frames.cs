@@ -39,10 +39,11 @@ namespace LedSign.Tests
 
 		/// <summary>
 		/// option is the background direction (JumpStunt, LftRgtStunt, MoveUpStunt) or the blinds
-		/// direction (StaticBlindsStunt); white text on black unless fontColType is not 1.
+		/// direction (StaticBlindsStunt); white text on black unless fontColType is not 1. renders
+		/// is how many times the same instance renders, one after the other.
 		/// </summary>
 		public static Frames Render(string stunt, string text, int width, int height, int backgroundType = 1,
-			Image picture = null, int speed = 0, int option = 0, int fontColType = 1)
+			Image picture = null, int speed = 0, int option = 0, int fontColType = 1, int renders = 1)
 		{
 			Frames f = new Frames();
 			switch (stunt)
@@ -50,42 +51,50 @@ namespace LedSign.Tests
 				case "DisAHide":
 					DisAHide dis = new DisAHide();
 					dis.SendImage += f.Add;
-					dis.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
+					for (int i = 0; i < renders; i++)
+						dis.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
 					break;
 				case "FlashStunt":
 					FlashStunt flash = new FlashStunt();
 					flash.SendImage += f.Add;
-					flash.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
+					for (int i = 0; i < renders; i++)
+						flash.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
 					break;
 				case "JumpStunt":
 					JumpStunt jump = new JumpStunt();
 					jump.SendImage += f.Add;
-					jump.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
+					for (int i = 0; i < renders; i++)
+						jump.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
 					break;
 				case "LftRgtStunt":
 					LftRgtStunt lftRgt = new LftRgtStunt();
 					lftRgt.SendImage += f.Add;
-					lftRgt.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
+					for (int i = 0; i < renders; i++)
+						lftRgt.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
 					break;
 				case "MoveUpStunt":
 					MoveUpStunt moveUp = new MoveUpStunt();
 					moveUp.SendImage += f.Add;
-					moveUp.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
+					for (int i = 0; i < renders; i++)
+						moveUp.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
 					break;
 				case "RotateStunt":
 					RotateStunt rotate = new RotateStunt();
 					rotate.SendImage += f.Add;
-					rotate.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
+					for (int i = 0; i < renders; i++)
+						rotate.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
 					break;
 				case "StaticBlindsStunt":
 					StaticBlindsStunt blinds = new StaticBlindsStunt();
 					blinds.SendImage += f.Add;
-					blinds.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
+					for (int i = 0; i < renders; i++)
+						blinds.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed, option);
 					break;
 				case "UpDownStunt":
 					UpDownStunt upDown = new UpDownStunt();
 					upDown.SendImage += f.Add;
-					upDown.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
+					for (int i = 0; i < renders; i++)
+						upDown.renderTxtAnimation(text, 0, width, height, backgroundType, Back, picture, Caption, fontColType, Ink, speed);
 					break;
 				default:
 					throw new ArgumentException(stunt);

@@ -104,20 +104,17 @@ namespace LedSign.Tests
 		}
 
 		[Theory]
-		[InlineData(96, 32)]
-		[InlineData(32, 96)]
-		public void JumpMarksOnlyItsLastFrameFinalOnEveryRender(int width, int height)
+		[MemberData(nameof(Stunts))]
+		public void EveryRenderMarksOnlyItsLastPositionFinal(string stunt)
 		{
-			JumpStunt jump = new JumpStunt();
-			Frames first = new Frames(), second = new Frames();
-			jump.SendImage += first.Add;
-			jump.renderTxtAnimation("Hi", 0, width, height, 1, Frames.Back, null, Frames.Caption, 1, Frames.Ink, 0, 0);
-			jump.SendImage -= first.Add;
-			jump.SendImage += second.Add;
-			jump.renderTxtAnimation("Hi", 0, width, height, 1, Frames.Back, null, Frames.Caption, 1, Frames.Ink, 19, 0);
-
-			Assert.True(first.OnlyLastFinal);
-			Assert.True(second.OnlyLastFinal);
+			// Two renders on one instance, at every step size, wide and tall.
+			foreach (int speed in new[] { 0, 18, 19 })
+				foreach (Size size in new[] { new Size(96, 32), new Size(32, 96) })
+				{
+					Frames f = Frames.Render(stunt, "Hi", size.Width, size.Height, speed: speed, renders: 2);
+					Assert.True(f.Count > 0);
+					Assert.Equal(f.Positions.Select(p => p == f.Positions.Last()), f.Finals);
+				}
 		}
 	}
 }

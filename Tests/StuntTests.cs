@@ -204,7 +204,8 @@ namespace LedSign.Tests
 
 			Assert.NotNull(turn.bmp);
 			Assert.Equal(new Size(32, 96), turn.bmp.Size);
-			Assert.NotEmpty(Frames.Where(turn.bmp, c => c.R > 200 && c.G < 80));
+			// The last pass copies the picture, as wide as the panel, into its middle third.
+			Assert.Contains(Frames.Where(turn.bmp, c => c.R > 200 && c.G < 80), p => p.Y >= 32 && p.Y < 64);
 		}
 
 		[Theory]

@@ -14,9 +14,10 @@ namespace StuntDll
         Point[,] ps = new Point[16, 6];
         Color[] cs = { Color.Blue, Color.Yellow, Color.Red, Color.Pink, Color.Green };
         const float fFireSize = 2;
-        Color cBackColor = Color.Transparent;//设置背景色
+        Color cBackColor = Color.Black;//设置背景色
         private Point point; private int top;
         private Graphics g; private int blastCount; private Color color;
+        private Random r = new Random();
         public Fire(int _x, int _y, int _top, Color c, Graphics _g)
         {
             point = new Point(_x, _y);
@@ -57,13 +58,15 @@ namespace StuntDll
         {
             float x = float.Parse(point.X.ToString());
             float y = float.Parse(top.ToString());
-            g.FillEllipse(new SolidBrush(color), x, y, fFireSize, fFireSize);
+            using (SolidBrush brush = new SolidBrush(color))
+                g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
         private void eraser()
         {
             float x = float.Parse(point.X.ToString());
             float y = float.Parse(top.ToString());
-            g.FillEllipse(new SolidBrush(cBackColor), x, y, fFireSize, fFireSize);
+            using (SolidBrush brush = new SolidBrush(cBackColor))
+                g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
         private void blast()
         {
@@ -83,7 +86,6 @@ namespace StuntDll
                 // blastCount / 3 is integer division, adding one pixel of downward drift every
                 // three frames.
                 ps[i, ndx].Y = Convert.ToInt32(point.Y + 3 + _j * blastCount * 2 * _x + (blastCount / 3));
-                Random r = new Random();
                 Color c = cs[r.Next(0, 5)];
 
                 drawPoint(ps[i, ndx], c);
@@ -106,7 +108,8 @@ namespace StuntDll
             float x, y;
             x = float.Parse(p.X.ToString());
             y = float.Parse(p.Y.ToString());
-            g.FillEllipse(new SolidBrush(c), x, y, fFireSize, fFireSize);
+            using (SolidBrush brush = new SolidBrush(c))
+                g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
 
     }

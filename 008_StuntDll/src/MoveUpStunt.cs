@@ -187,6 +187,9 @@ namespace StuntDll
                 RectangleF rectF = gfxPath.GetBounds();
             gfx.DrawRectangle(Pens.DarkBlue, rectF.X, rectF.Y, rectF.Width, rectF.Height);
             gfxPath.Dispose();
+            strformat.Dispose();
+            gfx.Dispose();
+            bmp.Dispose();
                 // The float bounds are truncated to whole pixels, so sizes derived from them can
                 // be up to one pixel short.
                 retValue = new Rectangle((int)rectF.X, (int)rectF.Y, (int)rectF.Width, (int)rectF.Height);
@@ -223,6 +226,9 @@ namespace StuntDll
 
                     gfxColor = new SolidBrush(crText);
                     g.FillPath(gfxColor, gfxPath);
+                    gfxColor.Dispose();
+                    gfxPath.Dispose();
+                    stringFormat.Dispose();
                     
         }
         /// <summary>
@@ -336,6 +342,7 @@ namespace StuntDll
                     // The counter runs from twice the sign height down to minus the sign height,
                     // so one run covers three sign heights of travel divided by the step size.
                     this.TextSignPosition = signHeigh * 2;
+                    this.ProFinalFlag = false;
             
            
                 // from up to the mid
@@ -405,9 +412,9 @@ namespace StuntDll
                     
                   
                
-                    // The flag is not reset anywhere in this class, so after one finished run
-                    // later runs on the same instance report done from their first frame.
-                    if (this.TextSignPosition <= -signHeigh)
+                    // The flag is cleared at the start of each run and raised on its last frame,
+                    // the one whose next step would pass minus the sign height.
+                    if (this.TextSignPosition - iSpeed < -signHeigh)
                     {
                         this.ProFinalFlag = true;
                     }
@@ -494,6 +501,7 @@ namespace StuntDll
                     }
 
             this.TextSignPosition = signHeigh * 2;
+            this.ProFinalFlag = false;
             
 
             // from up to the mid
@@ -559,7 +567,7 @@ namespace StuntDll
                     
                     
                
-                    if (this.TextSignPosition <= -signHeigh)
+                    if (this.TextSignPosition - iSpeed < -signHeigh)
                     {
                         this.ProFinalFlag = true;
                     }

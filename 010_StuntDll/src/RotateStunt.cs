@@ -130,6 +130,9 @@ namespace StuntDll
             //draw bound for easier debugging
             gTmp.DrawRectangle(Pens.DarkBlue, bounds.X, bounds.Y, bounds.Width, bounds.Height);
             gp.Dispose();
+            stringFmt.Dispose();
+            gTmp.Dispose();
+            bmpTmp.Dispose();
             var rectTxt = new Rectangle((int) bounds.X, (int) bounds.Y, (int) bounds.Width, (int) bounds.Height);
             return rectTxt;
             }
@@ -157,7 +160,10 @@ namespace StuntDll
             g.MeasureCharacterRanges(text, font, new RectangleF(0f, 0f, 5000f, 5000f), stringFmt);
             var gp = new GraphicsPath();
             gp.AddString(text, font.FontFamily, (int) font.Style, font.Size, Point.Round(zero), stringFmt);
-            g.FillPath(new SolidBrush(crText), gp);
+            using (var brush = new SolidBrush(crText))
+                g.FillPath(brush, gp);
+            gp.Dispose();
+            stringFmt.Dispose();
             //恢复默认值
             g.SmoothingMode = SmoothingMode.Default;
             }

@@ -159,6 +159,9 @@ namespace StuntDll
             RectangleF textRect = gPath.GetBounds();
             g.DrawRectangle(Pens.DarkBlue, textRect.X, textRect.Y, textRect.Width, textRect.Height);
             gPath.Dispose();
+            stringFormat.Dispose();
+            g.Dispose();
+            b.Dispose();
             Rectangle retRect=new Rectangle((int) textRect.X, (int) textRect.Y, (int) textRect.Width,
                                            (int) textRect.Height);
             return retRect;
@@ -202,7 +205,10 @@ namespace StuntDll
             g.SmoothingMode = SmoothingMode.HighQuality;
             // The text is filled as a path rather than drawn with DrawString, so it takes the
             // smoothing mode set just above.
-            g.FillPath(new SolidBrush(crText), gpmtemple);
+            using (SolidBrush brush = new SolidBrush(crText))
+                g.FillPath(brush, gpmtemple);
+            gpmtemple.Dispose();
+            stringFormat.Dispose();
             g.SmoothingMode = SmoothingMode.Default;
         }
       
@@ -339,11 +345,14 @@ namespace StuntDll
 
                 Bitmap bitmap = new Bitmap(bmp.Width, bmp.Height);
 
-                // N is a field, so once it is set to 2 it stays 2 for later renders on the same
-                // instance.
+                // Narrow frames are cut into 2 strips, all others into 10.
                 if (bitmap.Width < 24)
                 {
                     N = 2;
+                }
+                else
+                {
+                    N = 10;
                 }
 
                 // For the blinds directions (0 and 1), K is the width of one strip: width 300 with
@@ -382,6 +391,7 @@ namespace StuntDll
                 top.SmoothingMode = SmoothingMode.AntiAlias;
 
                 TextSignPosition = 0;
+                ProFinalFlag = false;
 
                 //滚动块
              
@@ -404,7 +414,7 @@ namespace StuntDll
                                                    new Rectangle(i*K + TextSignPosition, 0, j, bitmap.Height),
                                                    GraphicsUnit.Pixel);
                                 }
-                                if (TextSignPosition >= K +20)
+                                if (TextSignPosition + j > K + 20)
                                 {
                                     ProFinalFlag = true;
                                 }
@@ -425,7 +435,7 @@ namespace StuntDll
                                                    new Rectangle(0, i*K + TextSignPosition, bitmap.Width, j),
                                                    GraphicsUnit.Pixel);
                                 }
-                                if (TextSignPosition >= K +20)
+                                if (TextSignPosition + j > K + 20)
                                 {
                                     ProFinalFlag = true;
                                 }
@@ -451,7 +461,7 @@ namespace StuntDll
                                                GraphicsUnit.Pixel);
                             }
 
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                               
                                 ProFinalFlag = true;
@@ -478,10 +488,11 @@ namespace StuntDll
                             {
                                 // Past K, nothing more is drawn in this branch. From here top
                                 // draws onto bmp, not onto the frame bitmap.
+                                top.Dispose();
                                 top = Graphics.FromImage(bmp);
                             }
 
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                
                                 ProFinalFlag = true;
@@ -505,10 +516,11 @@ namespace StuntDll
                             }
                             else
                             {
+                                top.Dispose();
                                 top = Graphics.FromImage(bmp);
                             }
 
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                
                                 ProFinalFlag = true;
@@ -533,10 +545,11 @@ namespace StuntDll
                             }
                             else
                             {
+                                top.Dispose();
                                 top = Graphics.FromImage(bmp);
                             }
 
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                 
                                 ProFinalFlag = true;
@@ -546,6 +559,7 @@ namespace StuntDll
                     }
                     TextSignPosition = TextSignPosition + j;
                 }
+                top.Dispose();
              
                 #endregion
 
@@ -663,11 +677,14 @@ namespace StuntDll
 
                 Bitmap bitmap = new Bitmap(bmp.Width, bmp.Height);
 
-                // The strip-count fallback here tests height, matching the vertical layout; it has
-                // the same lasting effect on N.
+                // The strip-count fallback here tests height, matching the vertical layout.
                 if (bmp.Height < 24)
                 {
                     N = 2;
+                }
+                else
+                {
+                    N = 10;
                 }
 
                 // The axes are swapped compared with the horizontal layout: blinds directions
@@ -704,6 +721,7 @@ namespace StuntDll
                 top.SmoothingMode = SmoothingMode.AntiAlias;
 
                 TextSignPosition = 0;
+                ProFinalFlag = false;
 
 
                 while (TextSignPosition <= K + 20)
@@ -722,7 +740,7 @@ namespace StuntDll
                                                    new Rectangle(0, i*K + TextSignPosition, bitmap.Width, j),
                                                    GraphicsUnit.Pixel);
                                 }
-                                if (TextSignPosition >= K + 20)
+                                if (TextSignPosition + j > K + 20)
                                 {
                                     ProFinalFlag = true;
                                 }
@@ -742,7 +760,7 @@ namespace StuntDll
                                                    new Rectangle(i*K + TextSignPosition, 0, j, bitmap.Height),
                                                    GraphicsUnit.Pixel);
                                 }
-                                if (TextSignPosition >= K + 20)
+                                if (TextSignPosition + j > K + 20)
                                 {
                                     ProFinalFlag = true;
                                 }
@@ -762,7 +780,7 @@ namespace StuntDll
                                                new Rectangle(0, 0, bitmap.Width, bitmap.Height),
                                                GraphicsUnit.Pixel);
                             }
-                            if (TextSignPosition >= K +20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                 
                                 ProFinalFlag = true;
@@ -782,7 +800,7 @@ namespace StuntDll
                                                new Rectangle(0, 0, bitmap.Width, bitmap.Height),
                                                GraphicsUnit.Pixel);
                             }
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                 
                                 ProFinalFlag = true;
@@ -804,7 +822,7 @@ namespace StuntDll
                             
                                 
                             }
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                 
                                 ProFinalFlag = true;
@@ -826,7 +844,7 @@ namespace StuntDll
                                                GraphicsUnit.Pixel);
                             }
 
-                            if (TextSignPosition >= K + 20)
+                            if (TextSignPosition + j > K + 20)
                             {
                                 
                                 ProFinalFlag = true;
@@ -837,6 +855,7 @@ namespace StuntDll
                     }
                     TextSignPosition = TextSignPosition + j;
                 }
+                top.Dispose();
              
                 #endregion
 

@@ -87,6 +87,8 @@ namespace StuntDll
         {
             // first, create a dummy bitmap just to get a graphics object
 
+            if (bmp != null)
+                bmp.Dispose();
             bmp = new Bitmap(5, 5);
             Graphics g = Graphics.FromImage(bmp);
             // The measured size is rounded to whole pixels so the centring below can use integer
@@ -101,7 +103,9 @@ namespace StuntDll
 
             // The small measuring bitmap is rescaled to panel size, and Clear below paints over
             // whatever it held.
+            Bitmap dummy = bmp;
             this.bmp = new Bitmap(bmp, new Size(tiffheight, tiffwidth));
+            dummy.Dispose();
 
             XTripFlag = tiffheight;
 
@@ -137,6 +141,8 @@ namespace StuntDll
         {
             // first, create a dummy bitmap just to get a graphics object
 
+            if (bmp != null)
+                bmp.Dispose();
             bmp = new Bitmap(5, 5);
             Graphics g = Graphics.FromImage(bmp);
             SizeF stringSize = g.MeasureString(text, font);
@@ -150,7 +156,10 @@ namespace StuntDll
             int tiffwidth = (int)iTiffHeight;
 
             // The field receives the panel-sized image, as in the horizontal layout.
+            Bitmap dummy = bmp;
             bmp = new Bitmap(bmp, new Size(tiffheight, tiffwidth));
+            dummy.Dispose();
+            sf.Dispose();
 
             XTripFlag = tiffheight;
 
@@ -167,7 +176,7 @@ namespace StuntDll
                 {
                     // The height is 2 * i, so it is negative while i is below zero. At i = 50 on a
                     // 100×200 panel the band starts at y = 50 and is 100 pixels tall.
-                    Rectangle destRect = new Rectangle(0, bmp.Height / 2 - i, bmp.Height, 2 * i);
+                    Rectangle destRect = new Rectangle(0, bmp.Height / 2 - i, bmp.Width, 2 * i);
                     Rectangle srcRect = new Rectangle(0, 0, bmp.Width, bmp.Height);
                     graphics.DrawImage(bmp, destRect, srcRect, GraphicsUnit.Pixel);
                     // Only the last pass raises the final-frame flag, and nothing here clears it.

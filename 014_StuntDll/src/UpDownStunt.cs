@@ -139,6 +139,9 @@ namespace StuntDll
 
             graphics.DrawRectangle(Pens.DarkBlue, rectF.X, rectF.Y, rectF.Width, rectF.Height);
             path.Dispose();
+            stringformat.Dispose();
+            graphics.Dispose();
+            bitmap.Dispose();
 
             // Casting truncates the float bounds toward zero, so the rectangle can be up to a
             // pixel smaller than the path.
@@ -173,8 +176,10 @@ namespace StuntDll
             // 图形兰染，画路径，定义长宽
             GraphicsPath path = new GraphicsPath();
             path.AddString(text, font.FontFamily, (int)font.Style, font.Size, Point.Round(point), stringformat);
-            // The brush is created per call and is not disposed here.
-            g.FillPath(new SolidBrush(crText), path);
+            using (SolidBrush brush = new SolidBrush(crText))
+                g.FillPath(brush, path);
+            path.Dispose();
+            stringformat.Dispose();
         }
 
         private Color GetColorFromPosition(System.Int32 ipos)
@@ -257,6 +262,7 @@ namespace StuntDll
 
                 //Text Y offset position
 
+                ProFinalFlag = false;
                 for (TextSignPosition = -iFinalWidth; TextSignPosition <= 2 * iFinalWidth; TextSignPosition = TextSignPosition + iStep)
                 {
                     //set BackgroundType
@@ -299,11 +305,9 @@ namespace StuntDll
                     }
 
                     DrawTextBounds(g, font, text, crTemp, tbounds.X, tbounds.Y, offsetcenterx, iTempTextSignPosition + offsetcentery, StringFormatFlags.FitBlackBox);
-                    if (TextSignPosition >= 2 * iFinalWidth)
+                    if (TextSignPosition + iStep > 2 * iFinalWidth)
                     {
-                        // ProFinalFlag is a field and is only ever set here, never cleared in the
-                        // shown code, so a later render on the same instance reports true on every
-                        // frame.
+                        // ProFinalFlag is cleared before the loop and set on its last pass only.
                         ProFinalFlag = true;
                     }
 
@@ -391,6 +395,7 @@ namespace StuntDll
 
                 //Text X offset position
 
+                ProFinalFlag = false;
                 for (TextSignPosition = -iFinalWidth; TextSignPosition <= 2 * iFinalWidth; TextSignPosition = TextSignPosition + iStep)
                 {
                     //set BackgroundType
@@ -429,7 +434,7 @@ namespace StuntDll
                     }
 
                     DrawTextBounds(g, font, text, crTemp, tbounds.X, tbounds.Y, iTempTextSignPosition + offsetcenterx, offsetcentery, StringFormatFlags.DirectionVertical);
-                    if (TextSignPosition >= 2 * iFinalWidth)
+                    if (TextSignPosition + iStep > 2 * iFinalWidth)
                     {
                         ProFinalFlag = true;
                     }
