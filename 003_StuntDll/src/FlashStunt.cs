@@ -112,6 +112,9 @@ namespace StuntDll
 			System.Drawing.RectangleF bounds = path.GetBounds(); 
 			graphics.DrawRectangle(System.Drawing.Pens.DarkBlue,bounds.X,bounds.Y,bounds.Width,bounds.Height);
 			path.Dispose();
+			format.Dispose();
+			graphics.Dispose();
+			bitmap.Dispose();
 			// Casting to int truncates the fractional bounds.
 			System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle((int)bounds.X,(int)bounds.Y,(int)bounds.Width,(int)bounds.Height);
 			return rectangle ;
@@ -161,6 +164,7 @@ namespace StuntDll
 				colorBlend.Positions = positions;
 				brush.InterpolationColors = colorBlend;
 				g.FillPath(brush,path);
+				brush.Dispose();
 			}
 			else
 			{
@@ -175,7 +179,10 @@ namespace StuntDll
 				colorBlend.Positions = positions;
 				brush.InterpolationColors = colorBlend;
 				g.FillPath(brush,path);
+				brush.Dispose();
 			}
+			path.Dispose();
+			format.Dispose();
 		}
 		/// <summary>
 		/// Solid-color overload: the extra int only selects this overload, and unlike the gradient
@@ -203,7 +210,10 @@ namespace StuntDll
 			g.MeasureCharacterRanges(text, font, new System.Drawing.RectangleF(0,0,5000,5000), format );			
 			System.Drawing.Drawing2D.GraphicsPath path = new System.Drawing.Drawing2D.GraphicsPath();
 			path.AddString(text, font.FontFamily, (int)font.Style, font.Size, System.Drawing.Point.Round(origin), format );
-			g.FillPath(new SolidBrush(crText),path);
+			using (SolidBrush brush = new SolidBrush(crText))
+				g.FillPath(brush,path);
+			path.Dispose();
+			format.Dispose();
 		}
 		private Color GetColorFromPosition(int iFontColType,Color cFontCol)
 		{

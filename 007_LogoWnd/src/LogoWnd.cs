@@ -57,6 +57,10 @@ namespace LogoWnd
             {
                 m_RenderAnimate.Dispose();
             }
+            if (disposing && m_curRenderSrcImage != null)
+            {
+                m_curRenderSrcImage.Dispose();
+            }
             if (disposing && (components != null))
             {
                 components.Dispose();
@@ -206,7 +210,7 @@ namespace LogoWnd
             if (File.Exists(strLogoImageFilePathName))
             {
                 // The image is kept as m_curRenderSrcImage so that setZoom can render it again.
-                // Image.FromFile keeps the file open while the image is alive.
+                // Image.FromFile keeps the file open until the next image replaces it.
                 System.Drawing.Image image = System.Drawing.Image.FromFile(strLogoImageFilePathName);
 
                 RendImageToMemoryBmp(image);
@@ -241,6 +245,8 @@ namespace LogoWnd
             {
                 lock (m_MemoryBitmap)
                 {
+                    if (m_curRenderSrcImage != null && m_curRenderSrcImage != image)
+                        m_curRenderSrcImage.Dispose();
                     m_curRenderSrcImage = image;
 
                     Graphics gfx = Graphics.FromImage(m_MemoryBitmap);
@@ -254,9 +260,12 @@ namespace LogoWnd
                     {
                         if (m_uiLedSignPixelWidth <= 0 || m_uiLedSignPixelHeight <= 0)
                         {
+                            gfx.Dispose();
                             return;
                         }
                         //获取真实led大小的源图
+                        if (m_RendSrcBitmap != null)
+                            m_RendSrcBitmap.Dispose();
                         m_RendSrcBitmap = new Bitmap(m_uiLedSignPixelWidth, m_uiLedSignPixelHeight);
                         {
                             if (m_RendSrcBitmap != null)
@@ -272,7 +281,7 @@ namespace LogoWnd
 
                                 // A sign smaller than 4 pixels in either direction leaves
                                 // m_RendSrcBitmap blank and does not redraw the preview.
-                                if (rect.Width < 4 || rect.Height < 4) { return; }
+                                if (rect.Width < 4 || rect.Height < 4) { gfx2.Dispose(); gfx.Dispose(); return; }
 
                                 gfx2.DrawImage(image, rect);
                                 gfx2.Dispose();
@@ -280,7 +289,7 @@ namespace LogoWnd
 
                         }
                         //背景色设置成黑色
-                        gfx.FillRectangle((Brush)new SolidBrush(System.Drawing.Color.Black), this.ClientRectangle);
+                        gfx.FillRectangle(Brushes.Black, this.ClientRectangle);
 
                         if (m_iMultiple > 1) // led屏放大绘制
                         {
@@ -350,7 +359,8 @@ namespace LogoWnd
                                         // Each LED fills an (m_iMultiple − 1) square starting one
                                         // pixel past its grid line. With m_iMultiple=3, LED k=2
                                         // covers x 7..8 between lines at 6 and 9.
-                                        gfx.FillRectangle((Brush)new SolidBrush(color), new System.Drawing.Rectangle(1 + k * (int)m_iMultiple, 1 + j * (int)m_iMultiple, (int)m_iMultiple - 1, (int)m_iMultiple - 1));  //每个点（x,y）
+                                        using (SolidBrush brush = new SolidBrush(color))
+                                            gfx.FillRectangle(brush, new System.Drawing.Rectangle(1 + k * (int)m_iMultiple, 1 + j * (int)m_iMultiple, (int)m_iMultiple - 1, (int)m_iMultiple - 1));  //每个点（x,y）
                                         if (m_iMultiple > 4)  //放大比例因子至少大于4
                                         {
                                             int m, n;
@@ -436,7 +446,7 @@ namespace LogoWnd
                     else
                     {
                         //灰色填充
-                        gfx.FillRectangle((Brush)new SolidBrush(System.Drawing.Color.Gray), this.ClientRectangle);
+                        gfx.FillRectangle(Brushes.Gray, this.ClientRectangle);
                     }
 
                     Point point1 = new Point(0, (this.Height) - 1);
@@ -466,6 +476,7 @@ namespace LogoWnd
                             gfx.DrawLine(pen, point1, point2);
                         }
                     }
+                    pen.Dispose();
                     gfx.Dispose();
                 } //end of lock
             }// end of if

@@ -89,7 +89,9 @@ namespace StuntDll
                 g.ScaleTransform(snowflake.Scale, snowflake.Scale, MatrixOrder.Append);
                 g.RotateTransform(snowflake.Rotation, MatrixOrder.Append);
                 g.TranslateTransform(snowflake.X, snowflake.Y, MatrixOrder.Append);
-                DrawSnow(g, new SolidBrush(snowflake.cr), new Pen(snowflake.cr, 2.0f));
+                using (SolidBrush brush = new SolidBrush(snowflake.cr))
+                using (Pen pen = new Pen(snowflake.cr, 2.0f))
+                    DrawSnow(g, brush, pen);
             }
         }
 
