@@ -96,21 +96,14 @@ namespace StuntDll
             Size stringSize = Size.Round(g.MeasureString(text, font));
             g.Dispose();
 
-            // Despite the names, tiffheight holds the panel width and tiffwidth the panel height,
-            // so the new bitmap is panel width by panel height.
-            int tiffheight = (int)iTiffWidth;
-            int tiffwidth = (int)iTiffHeight;
-
             // The small measuring bitmap is rescaled to panel size, and Clear below paints over
             // whatever it held.
             Bitmap dummy = bmp;
-            this.bmp = new Bitmap(bmp, new Size(tiffheight, tiffwidth));
+            this.bmp = new Bitmap(bmp, new Size(iTiffWidth, iTiffHeight));
             dummy.Dispose();
 
-            XTripFlag = tiffheight;
+            XTripFlag = iTiffWidth;
 
-            Neon neonEff = new Neon();
-            Snow snowEff = new Snow();
             using (Graphics graphics = Graphics.FromImage(this.bmp))
             {
                 graphics.Clear(crBackground);
@@ -125,8 +118,8 @@ namespace StuntDll
                     // and the centred text stays inside the bitmap.
                     graphics.TranslateTransform(0, this.bmp.Height);
                     graphics.ScaleTransform(1, -1);
-                    graphics.DrawString(text, font, redBrush, new PointF((tiffheight - stringSize.Width) / 2,
-                                                                         (tiffwidth - stringSize.Height) / 2));
+                    graphics.DrawString(text, font, redBrush, new PointF((iTiffWidth - stringSize.Width) / 2,
+                                                                         (iTiffHeight - stringSize.Height) / 2));
                     graphics.ResetTransform();
                 }
                 redBrush.Dispose();
@@ -148,23 +141,13 @@ namespace StuntDll
             SizeF stringSize = g.MeasureString(text, font);
             g.Dispose();
 
-            StringFormat sf = new StringFormat();
-            sf.FormatFlags = StringFormatFlags.DirectionVertical;
-
-
-            int tiffheight = (int)iTiffWidth;
-            int tiffwidth = (int)iTiffHeight;
-
             // The field receives the panel-sized image, as in the horizontal layout.
             Bitmap dummy = bmp;
-            bmp = new Bitmap(bmp, new Size(tiffheight, tiffwidth));
+            bmp = new Bitmap(bmp, new Size(iTiffWidth, iTiffHeight));
             dummy.Dispose();
-            sf.Dispose();
 
-            XTripFlag = tiffheight;
+            XTripFlag = iTiffWidth;
 
-            Neon neonEff = new Neon();
-            Snow snowEff = new Snow();
             using (Graphics graphics = Graphics.FromImage(bmp))
             {
                 graphics.Clear(crBackground);
