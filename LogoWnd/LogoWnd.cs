@@ -114,8 +114,8 @@ namespace LogoWnd
                 // With W=32 and iMultiple=3, Width is 97; with H=192, Height is 577. A zoom of 0
                 // or above MACRO_MAX_ZOOM_MULTIPLE leaves the size unchanged but still stores the
                 // multiple.
-                Width = (int)(m_uiLedSignPixelWidth * (iMultiple - 1) + (m_uiLedSignPixelWidth + 1));
-                Height = (int)(m_uiLedSignPixelHeight * (iMultiple - 1) + (m_uiLedSignPixelHeight + 1));
+                Width = m_uiLedSignPixelWidth * (iMultiple - 1) + (m_uiLedSignPixelWidth + 1);
+                Height = m_uiLedSignPixelHeight * (iMultiple - 1) + (m_uiLedSignPixelHeight + 1);
             }
             else if (iMultiple == 1)
             {
@@ -276,8 +276,7 @@ namespace LogoWnd
                                 gfx2.InterpolationMode = InterpolationMode.HighQualityBilinear;
                                 gfx2.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
 
-                                RectangleF rect = new RectangleF(0, 0, (float)m_uiLedSignPixelWidth, (float)m_uiLedSignPixelHeight);
-                                if (image == null) { return; }
+                                RectangleF rect = new RectangleF(0, 0, m_uiLedSignPixelWidth, m_uiLedSignPixelHeight);
 
                                 // A sign smaller than 4 pixels in either direction leaves
                                 // m_RendSrcBitmap blank and does not redraw the preview.
@@ -304,35 +303,35 @@ namespace LogoWnd
                                     for (int k = 0; k < m_RendSrcBitmap.Width; k++)
                                     {
                                         Color color = m_RendSrcBitmap.GetPixel(k, j);
-                                        int alpha = color.R;
-                                        int beta = color.G;
-                                        int theta = color.B;
+                                        int red = color.R;
+                                        int green = color.G;
+                                        int blue = color.B;
                                         //是否灰度截取
                                         if (m_LedSignGrayType == (int)enum_LedSignGrayType.ENUM_NO_GRAY)
                                         {
                                             if (color.R < 128)
                                             {
-                                                alpha = 0;
+                                                red = 0;
                                             }
                                             else
                                             {
-                                                alpha = 255;
+                                                red = 255;
                                             }
                                             if (color.B < 128)
                                             {
-                                                theta = 0;
+                                                blue = 0;
                                             }
                                             else
                                             {
-                                                theta = 255;
+                                                blue = 255;
                                             }
                                             if (color.G < 128)
                                             {
-                                                beta = 0;
+                                                green = 0;
                                             }
                                             else
                                             {
-                                                beta = 255;
+                                                green = 255;
                                             }
                                         }
                                         // Double colour drops blue and keeps red and green. Single
@@ -343,11 +342,11 @@ namespace LogoWnd
                                             case (int)enum_LedSignColorType.ENUM_FULL_COLOR:
                                                 break;
                                             case (int)enum_LedSignColorType.ENUM_DOUBLE_COLOR:
-                                                theta = 0;
+                                                blue = 0;
                                                 break;
                                             case (int)enum_LedSignColorType.ENUM_SINGLE_COLOR:
-                                                theta = 0;
-                                                beta = 0;
+                                                blue = 0;
+                                                green = 0;
                                                 break;
                                             default:
                                                 break;
@@ -355,12 +354,12 @@ namespace LogoWnd
 
                                         // FromArgb with three arguments takes them as R, G, B and
                                         // makes the pixel opaque.
-                                        color = Color.FromArgb(alpha, beta, theta);             //根据所显示的颜色强制修改
+                                        color = Color.FromArgb(red, green, blue);             //根据所显示的颜色强制修改
                                         // Each LED fills an (m_iMultiple − 1) square starting one
                                         // pixel past its grid line. With m_iMultiple=3, LED k=2
                                         // covers x 7..8 between lines at 6 and 9.
                                         using (SolidBrush brush = new SolidBrush(color))
-                                            gfx.FillRectangle(brush, new System.Drawing.Rectangle(1 + k * (int)m_iMultiple, 1 + j * (int)m_iMultiple, (int)m_iMultiple - 1, (int)m_iMultiple - 1));  //每个点（x,y）
+                                            gfx.FillRectangle(brush, new System.Drawing.Rectangle(1 + k * m_iMultiple, 1 + j * m_iMultiple, m_iMultiple - 1, m_iMultiple - 1));  //每个点（x,y）
                                         if (m_iMultiple > 4)  //放大比例因子至少大于4
                                         {
                                             int m, n;
@@ -391,35 +390,35 @@ namespace LogoWnd
                                 {
                                     Color color = m_RendSrcBitmap.GetPixel(k, j);
 
-                                    int alpha = color.R;
-                                    int beta = color.G;
-                                    int theta = color.B;
+                                    int red = color.R;
+                                    int green = color.G;
+                                    int blue = color.B;
                                     //是否灰度截取
                                     if (m_LedSignGrayType == (int)enum_LedSignGrayType.ENUM_NO_GRAY)
                                     {
                                         if (color.R < 128)
                                         {
-                                            alpha = 0;
+                                            red = 0;
                                         }
                                         else
                                         {
-                                            alpha = 255;
+                                            red = 255;
                                         }
                                         if (color.B < 128)
                                         {
-                                            theta = 0;
+                                            blue = 0;
                                         }
                                         else
                                         {
-                                            theta = 255;
+                                            blue = 255;
                                         }
                                         if (color.G < 128)
                                         {
-                                            beta = 0;
+                                            green = 0;
                                         }
                                         else
                                         {
-                                            beta = 255;
+                                            green = 255;
                                         }
                                     }
                                     switch (m_LedSignColorType)
@@ -427,17 +426,17 @@ namespace LogoWnd
                                         case (int)enum_LedSignColorType.ENUM_FULL_COLOR:
                                             break;
                                         case (int)enum_LedSignColorType.ENUM_DOUBLE_COLOR:
-                                            theta = 0;
+                                            blue = 0;
                                             break;
                                         case (int)enum_LedSignColorType.ENUM_SINGLE_COLOR:
-                                            theta = 0;
-                                            beta = 0;
+                                            blue = 0;
+                                            green = 0;
                                             break;
                                         default:
                                             break;
                                     }
 
-                                    color = Color.FromArgb(alpha, beta, theta);
+                                    color = Color.FromArgb(red, green, blue);
                                     m_MemoryBitmap.SetPixel(k, j, color);
                                 }
                             }
@@ -449,8 +448,7 @@ namespace LogoWnd
                         gfx.FillRectangle(Brushes.Gray, this.ClientRectangle);
                     }
 
-                    Point point1 = new Point(0, (this.Height) - 1);
-                    Point point2 = new Point(this.Width - 1, Height - 1);
+                    Point point1, point2;
                     Pen pen = new Pen(System.Drawing.Color.Black);
                     pen.Width = 1;
 
@@ -468,10 +466,10 @@ namespace LogoWnd
                         }
                         for (int i = 0; i <= m_uiLedSignPixelHeight; i++)
                         {
-                            int x = i * m_iMultiple;
+                            int y = i * m_iMultiple;
                             //创建点对
-                            point1 = new Point(0, x);
-                            point2 = new Point(this.Width - 1, x);
+                            point1 = new Point(0, y);
+                            point2 = new Point(this.Width - 1, y);
                             //创建直线
                             gfx.DrawLine(pen, point1, point2);
                         }
@@ -504,8 +502,7 @@ namespace LogoWnd
         {
             if (m_RendSrcBitmap != null)
             {
-                Image _image = (Image)m_RendSrcBitmap;
-                _image.Save(strBuildFilePathName, System.Drawing.Imaging.ImageFormat.Tiff);
+                m_RendSrcBitmap.Save(strBuildFilePathName, System.Drawing.Imaging.ImageFormat.Tiff);
             }
         }
 
