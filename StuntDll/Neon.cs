@@ -76,7 +76,7 @@ namespace StuntDll
                 {
                     case -1:
                     {
-                        for (int i = 0; i <= 0x10; i++)
+                        for (int i = 0; i <= 16; i++)
                         {
                             Rectangle rect = new Rectangle(i * width, 0, width, y);
                             LinearGradientBrush brush = new LinearGradientBrush(rect, Color.Red, Color.Yellow, LinearGradientMode.Horizontal);
@@ -96,7 +96,7 @@ namespace StuntDll
                     {
                         if (this.NeonStripAdd)
                         {
-                            for (int i = 0; i <= 0x10; i++)
+                            for (int i = 0; i <= 16; i++)
                             {
                                 // In phase one the 17 strips start left of the surface and slide
                                 // right by one strip per call. With x = 800 the strips begin at
@@ -130,7 +130,7 @@ namespace StuntDll
                         }
                         else
                         {
-                            for (int i = 0; i <= 0x10; i++)
+                            for (int i = 0; i <= 16; i++)
                             {
                                 // Phase two carries the strips from 0 off the right edge. The call
                                 // that finds NeonStripwidth past x resets the state and returns
@@ -238,14 +238,13 @@ namespace StuntDll
                         if (this.YLine <= point.Y)
                         {
                             this.YLine += point.Y / 5;
-                            g.TranslateTransform(0f, (float) this.YLine);
+                            g.TranslateTransform(0f, this.YLine);
                             for (int i = 0; i < (y / 5); i++)
                             {
-                                Region region = new Region();
                                 // Translations accumulate on g, so chevron i lands at YLine + (i +
                                 // 1) * (point.Y / 5). The reset at the end of the method undoes
                                 // all of them.
-                                g.TranslateTransform(0f, (float) (point.Y / 5));
+                                g.TranslateTransform(0f, point.Y / 5);
                                 GraphicsPath path = new GraphicsPath();
                                 // The V has a vertical thickness of point.Y / 5 at both arms and
                                 // at the tip, the same as the step between chevrons, so the
@@ -257,7 +256,6 @@ namespace StuntDll
                                 brush = new SolidBrush(colorArray[i % colorArray.Length]);
                                 g.FillPath(brush, path);
                                 path.Dispose();
-                                region.Dispose();
                             }
                         }
                         else
@@ -278,9 +276,9 @@ namespace StuntDll
                 // On a tall surface the same effects run turned: the strips are horizontal bars
                 // sliding down, and the case 1 bands are vertical bars moving left. Sizes come
                 // from y and x respectively.
-                width = y / 0x10;
-                int stripOffset = (y % 0x10) - width;
-                if ((y % 0x10) == 0)
+                width = y / 16;
+                int stripOffset = (y % 16) - width;
+                if ((y % 16) == 0)
                 {
                     stripOffset = 0;
                 }
@@ -294,7 +292,7 @@ namespace StuntDll
                 {
                     case -1:
                     {
-                        for (int i = 0; i <= 0x10; i++)
+                        for (int i = 0; i <= 16; i++)
                         {
                             Rectangle rect = new Rectangle(0, i * width, x, width);
                             LinearGradientBrush brush = new LinearGradientBrush(rect, Color.Red, Color.Yellow, LinearGradientMode.Vertical);
@@ -313,7 +311,7 @@ namespace StuntDll
                     {
                         if (this.NeonStripAdd)
                         {
-                            for (int i = 0; i <= 0x10; i++)
+                            for (int i = 0; i <= 16; i++)
                             {
                                 Rectangle rect = new Rectangle(0, ((-y + stripOffset) + (i * width)) + this.NeonStripwidth, x, width);
                                 LinearGradientBrush brush = new LinearGradientBrush(rect, Color.Red, Color.Yellow, LinearGradientMode.Vertical);
@@ -335,7 +333,7 @@ namespace StuntDll
                             this.NeonStripwidth = 0;
                             break;
                         }
-                        for (int i = 0; i <= 0x10; i++)
+                        for (int i = 0; i <= 16; i++)
                         {
                             Rectangle rect = new Rectangle(0, (i * width) + this.NeonStripwidth, x, width);
                             LinearGradientBrush brush = new LinearGradientBrush(rect, Color.Red, Color.Yellow, LinearGradientMode.Vertical);
@@ -435,18 +433,16 @@ namespace StuntDll
                         if (this.YLine <= point.Y)
                         {
                             this.YLine += point.Y / 5;
-                            g.TranslateTransform(0f, (float) this.YLine);
+                            g.TranslateTransform(0f, this.YLine);
                             for (int i = 0; i < (y / 5); i++)
                             {
-                                Region region = new Region();
-                                g.TranslateTransform(0f, (float) (point.Y / 5));
+                                g.TranslateTransform(0f, point.Y / 5);
                                 GraphicsPath path = new GraphicsPath();
                                 path.AddPolygon(new Point[] { new Point(0, 0), new Point(0, point.Y / 5), new Point((point.X * 2) / 5, point.Y), new Point((point.X * 3) / 5, point.Y), new Point(point.X, point.Y / 5), new Point(point.X, 0), new Point((point.X * 3) / 5, (point.Y * 4) / 5), new Point((point.X * 2) / 5, (point.Y * 4) / 5) });
                                 brush.Dispose();
                                 brush = new SolidBrush(colorArray[i % colorArray.Length]);
                                 g.FillPath(brush, path);
                                 path.Dispose();
-                                region.Dispose();
                             }
                             brush.Dispose();
                             break;
