@@ -117,12 +117,11 @@ namespace StuntDll
             PointF zero = new PointF(0.0f, 0.0f);
             var ranges = new CharacterRange[1];
             ranges[0] = new CharacterRange(0, text.Length);
-            CharacterRange[] measuredRanges = ranges;
             var stringFmt = new StringFormat();
             stringFmt.Alignment = StringAlignment.Center;
             stringFmt.LineAlignment = StringAlignment.Center;
             stringFmt.FormatFlags = stringFmtFlag;
-            stringFmt.SetMeasurableCharacterRanges(measuredRanges);
+            stringFmt.SetMeasurableCharacterRanges(ranges);
             gTmp.MeasureCharacterRanges(text, font, new RectangleF(0f, 0f, 5000f, 5000f), stringFmt);
             var gp = new GraphicsPath();
             gp.AddString(text, font.FontFamily, (int) font.Style, font.Size, Point.Round(zero), stringFmt);
@@ -151,12 +150,11 @@ namespace StuntDll
             var zero = new PointF(iXoffset1 - iXoffset + 1, iYoffset1 - iYoffset);
             var ranges = new CharacterRange[1];
             ranges[0] = new CharacterRange(0, text.Length);
-            CharacterRange[] measuredRanges = ranges;
             var stringFmt = new StringFormat();
             stringFmt.Alignment = StringAlignment.Center;
             stringFmt.FormatFlags = stringFmtFlag;
             stringFmt.LineAlignment = StringAlignment.Center;
-            stringFmt.SetMeasurableCharacterRanges(measuredRanges);
+            stringFmt.SetMeasurableCharacterRanges(ranges);
             g.MeasureCharacterRanges(text, font, new RectangleF(0f, 0f, 5000f, 5000f), stringFmt);
             var gp = new GraphicsPath();
             gp.AddString(text, font.FontFamily, (int) font.Style, font.Size, Point.Round(zero), stringFmt);
@@ -233,7 +231,7 @@ namespace StuntDll
             // the size of the text with zero offsets, so frames are not sign-sized.
             if (rectTxt.Width <= iTiffWidth)
                 {
-                bmp = new Bitmap((int) iTiffWidth, (int) iTiffHeight);
+                bmp = new Bitmap(iTiffWidth, iTiffHeight);
                 ixoffset = (iTiffWidth - rectTxt.Width)/2;
                 iyoffset = (iTiffHeight - rectTxt.Height)/2;
                 }
@@ -242,7 +240,6 @@ namespace StuntDll
                 bmp = new Bitmap(rectTxt.Width, rectTxt.Height);
                 }
             var neon = new Neon();
-            var brush = new SolidBrush(Color.Red);
             using (Graphics g = Graphics.FromImage(bmp))
                 {
                 g.SmoothingMode = SmoothingMode.None;
@@ -308,7 +305,6 @@ namespace StuntDll
                     // one. A listener that keeps a frame has to copy it before returning.
                     SendImage(bmp, TextSignPosition, ProFinalFlag,
                               minFramePrecent);
-                    brush.Dispose();
                     }
                 }
             }
@@ -357,7 +353,7 @@ namespace StuntDll
             // horizontal case.
             if (rectTxt.Height <= iTiffHeight)
                 {
-                bmp = new Bitmap((int) iTiffWidth, (int) iTiffHeight);
+                bmp = new Bitmap(iTiffWidth, iTiffHeight);
                 ixoffset = (iTiffWidth - rectTxt.Width)/2;
                 iyoffset = (iTiffHeight - rectTxt.Height)/2;
                 }
@@ -366,9 +362,8 @@ namespace StuntDll
                 bmp = new Bitmap(rectTxt.Width, rectTxt.Height);
                 }
 
-            int i = 0;
+            int iAngle = 0;
             var neon = new Neon();
-            var brush = new SolidBrush(Color.Red);
             using (Graphics g = Graphics.FromImage(bmp))
                 {
                 g.SmoothingMode = SmoothingMode.None;
@@ -404,12 +399,11 @@ namespace StuntDll
                     // With step 1 the 72 frames cover one full turn, ending at 360. With steps 2
                     // and 3 the turn is only a half or a third, since the angle does not follow
                     // the position.
-                    i = i%360;
-                    brush = new SolidBrush(Color.Red);
+                    iAngle = iAngle%360;
                     // Rotation is about the bitmap centre. DrawTextBounds is passed offsets minus
                     // half the bitmap size, so the text stays centred in the rotated frame.
                     g.TranslateTransform(bmp.Width/2, bmp.Height/2);
-                    g.RotateTransform(i += 5);
+                    g.RotateTransform(iAngle += 5);
                     Color c;
                     if (iFontColType == 1)
                         {
@@ -428,7 +422,6 @@ namespace StuntDll
                         }
                     SendImage(bmp, TextSignPosition, ProFinalFlag,
                               minFramePrecent);
-                    brush.Dispose();
                     }
                 }
             }
