@@ -102,18 +102,18 @@ namespace StuntDll
             var random2 = new Random(random.Next(50));
 
             // Draws below 100 become 255, so each channel stays at 100 or more.
-            var num = random.Next(0xFF);
-            num = num < 100 ? 0xFF : num;
+            var red = random.Next(255);
+            red = red < 100 ? 255 : red;
 
-            var num2 = random2.Next(0xFF);
-            num2 = num2 < 100 ? 0xFF : num2;
+            var green = random2.Next(255);
+            green = green < 100 ? 255 : green;
 
             // Blue fills up to a total of 400 and is forced to 255 when under 100; for example 200
             // and 150 give 50, which becomes 255.
-            var num3 = (num + num2) > 400 ? 0 : 400 - num - num2;
-            num3 = num3 > 255 ? 255 : num3;
-            num3 = num3 < 100 ? 0xFF : num3;
-            return Color.FromArgb(num, num2, num3);
+            var blue = (red + green) > 400 ? 0 : 400 - red - green;
+            blue = blue > 255 ? 255 : blue;
+            blue = blue < 100 ? 255 : blue;
+            return Color.FromArgb(red, green, blue);
         }
 
         public class SnowFlake : Snow
