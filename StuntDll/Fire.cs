@@ -56,15 +56,15 @@ namespace StuntDll
         }
         private void draw()
         {
-            float x = float.Parse(point.X.ToString());
-            float y = float.Parse(top.ToString());
+            float x = point.X;
+            float y = top;
             using (SolidBrush brush = new SolidBrush(color))
                 g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
         private void eraser()
         {
-            float x = float.Parse(point.X.ToString());
-            float y = float.Parse(top.ToString());
+            float x = point.X;
+            float y = top;
             using (SolidBrush brush = new SolidBrush(cBackColor))
                 g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
@@ -106,8 +106,8 @@ namespace StuntDll
         private void drawPoint(Point p, Color c)
         {
             float x, y;
-            x = float.Parse(p.X.ToString());
-            y = float.Parse(p.Y.ToString());
+            x = p.X;
+            y = p.Y;
             using (SolidBrush brush = new SolidBrush(c))
                 g.FillEllipse(brush, x, y, fFireSize, fFireSize);
         }
