@@ -23,7 +23,7 @@ namespace LedSignActiveX
     public event UserRequest OnRenderFrame;
 
     //计时器
-    System.Timers.Timer t = new System.Timers.Timer(10);   // 实例化Timer类，设置间隔时间为10毫秒；
+    System.Timers.Timer timer = new System.Timers.Timer(10);   // 实例化Timer类，设置间隔时间为10毫秒；
 
     public RenderAnimate(string strAnimateFilePathName,int iThreadFlag)
 		{
@@ -45,9 +45,9 @@ namespace LedSignActiveX
             // enables a timer with no handler.
             if (iThreadFlag == 1)
             {
-                t.Elapsed += new System.Timers.ElapsedEventHandler(this.DisplayImage);   // 到达时间的时候执行事件；
-                t.AutoReset = true;   // 设置是执行一次（false）还是一直执行(true)；
-                t.Enabled = false;    // 是否执行System.Timers.Timer.Elapsed事件；               
+                timer.Elapsed += new System.Timers.ElapsedEventHandler(this.DisplayImage);   // 到达时间的时候执行事件；
+                timer.AutoReset = true;   // 设置是执行一次（false）还是一直执行(true)；
+                timer.Enabled = false;    // 是否执行System.Timers.Timer.Elapsed事件；               
             }
 
 
@@ -59,7 +59,7 @@ namespace LedSignActiveX
         public void PlayAnimate()
         {
             iStopFlag = 0;
-            int TIFFPropertyTag = 0x5100;
+            int PropertyTagFrameDelay = 0x5100;
             if (iFileType == 0)
             {
                 // One slot longer than the frame count; each frame waits with its own delay.
@@ -67,7 +67,7 @@ namespace LedSignActiveX
                 // Tag 0x5100 holds one 4-byte frame delay per frame under GDI+, and only the
                 // active frame's under Mono, which then serves every frame; it is read only for
                 // GIF files.
-                System.Drawing.Imaging.PropertyItem delayPropertyItem = _AnimateImage.GetPropertyItem(TIFFPropertyTag);
+                System.Drawing.Imaging.PropertyItem delayPropertyItem = _AnimateImage.GetPropertyItem(PropertyTagFrameDelay);
                 byte[] bytes = delayPropertyItem.Value;
                 for (int i = 0; i <= frameCount - 1; i++)
                 {
@@ -135,9 +135,9 @@ namespace LedSignActiveX
         //释放资源
         public void Dispose()
         {
-            t.Stop();
-            t.Enabled = false;
-            t.Dispose();
+            timer.Stop();
+            timer.Enabled = false;
+            timer.Dispose();
             if (_AnimateImage != null)
             {
                 // Setting the stop flag before disposing lets a loop that is still running leave
@@ -156,28 +156,28 @@ namespace LedSignActiveX
         public void PlayAnimateByThread()
         {
             iStopFlag = 0;
-            int TIFFPropertyTag = 0x5100;
+            int PropertyTagFrameDelay = 0x5100;
             if (iFileType == 0)
             {
                 delays = new int[frameCount + 1];
-                System.Drawing.Imaging.PropertyItem delayPropertyItem = _AnimateImage.GetPropertyItem(TIFFPropertyTag);
+                System.Drawing.Imaging.PropertyItem delayPropertyItem = _AnimateImage.GetPropertyItem(PropertyTagFrameDelay);
                 byte[] bytes = delayPropertyItem.Value;
                 for (int i = 0; i <= frameCount - 1; i++)
                 {
                     delays[i] = BitConverter.ToInt32(bytes, (i * 4) % bytes.Length);
                 }
-                t.Enabled = true;
+                timer.Enabled = true;
                 
             }
             else if (iFileType == 1)
             {
-                t.Enabled = true;
+                timer.Enabled = true;
             }
         }
         public void StopAnimate()
         {
-            t.Stop();
-            t.Enabled = false;
+            timer.Stop();
+            timer.Enabled = false;
             if (_AnimateImage != null)
             {
                 iStopFlag = 1;
