@@ -31,8 +31,7 @@ namespace StuntDll
         /// </summary>
         public static void ProcessCallBackMessage(int iType)
         {
-            int hWnd = 0;
-            hWnd = FindWindow(null, "LedSign");
+            int hWnd = FindWindow(null, "LedSign");
             if (hWnd != 0)
             {
                 SendMessage(hWnd, 0x1F40, iType, (IntPtr)1);
@@ -147,7 +146,7 @@ namespace StuntDll
         {
             // The extra 1 pixel on X offsets the measured path origin, so the text lands at the
             // requested position shifted one pixel to the right.
-            PointF f = new PointF((float)((iXoffset1 - iXoffset) + 1), (float)(iYoffset1 - iYoffset));
+            PointF f = new PointF(iXoffset1 - iXoffset + 1, iYoffset1 - iYoffset);
             CharacterRange[] characterRanges = new CharacterRange[] { new CharacterRange(0, text.Length) };
             StringFormat fmt = new StringFormat();
             fmt.Alignment = StringAlignment.Center;
@@ -217,18 +216,17 @@ namespace StuntDll
                 return;
             }
 
-            Rectangle argRult = new Rectangle(0, 0, 100, 100);
-            argRult = GetTextBounds(font, text, StringFormatFlags.FitBlackBox);
+            Rectangle txtRect = GetTextBounds(font, text, StringFormatFlags.FitBlackBox);
             // The previous frame bitmap is released before a new one is made; subscribers must not
             // keep the bitmap they were passed beyond one render.
             if (bmp != null)
             {
                 bmp.Dispose();
             }
-            int iTextFullWidth = argRult.Width;
+            int iTextFullWidth = txtRect.Width;
             // Text that fits is treated as exactly one sign width long, so short captions still
             // scroll all the way across the sign.
-            if (argRult.Width <= iTiffWidth)
+            if (txtRect.Width <= iTiffWidth)
             {
                 iTextFullWidth = iTiffWidth;
                 bmp = new Bitmap(iTiffWidth, iTiffHeight);
@@ -239,11 +237,11 @@ namespace StuntDll
                 // a 192-wide sign gives 5. The allowed ratio shrinks as the sign area grows (12,
                 // then 6, then 3) and the step size grows, which keeps the frame count bounded.
                 // When the text is too long, the desktop window is told and nothing is rendered.
-                float iGrayTimes = (float)argRult.Width / (float)iTiffWidth;
+                float fTextTimes = (float)txtRect.Width / iTiffWidth;
 
                 if (fLedSignSize <= 9216)   //** <= 96*96
                 {
-                    if (iGrayTimes > 12)
+                    if (fTextTimes > 12)
                     {
                         ProcessCallBackMessage(1);
                         return;
@@ -252,7 +250,7 @@ namespace StuntDll
                 else if (fLedSignSize > 9216 && fLedSignSize <= 15360) // >96*96 && <= 96*160
                 {
                     iMoveCount += 1;
-                    if (iGrayTimes > 6)
+                    if (fTextTimes > 6)
                     {
                         ProcessCallBackMessage(1);
                         return;
@@ -261,17 +259,17 @@ namespace StuntDll
                 else // >96*160
                 {
                     iMoveCount += 2;
-                    if (iGrayTimes > 3)
+                    if (fTextTimes > 3)
                     {
                         ProcessCallBackMessage(1);
                         return;
                     }
                 }
 
-                iTextFullWidth = argRult.Width;
+                iTextFullWidth = txtRect.Width;
                 // Long text gets a bitmap as tall as the text but only as wide as the sign; the
                 // scroll offset, not the bitmap size, carries the extra length.
-                bmp = new Bitmap(iTiffWidth, argRult.Height);
+                bmp = new Bitmap(iTiffWidth, txtRect.Height);
             }
             GradientBkStunt gbkStunt = new GradientBkStunt();
             using (Graphics g = Graphics.FromImage(bmp))
@@ -281,10 +279,10 @@ namespace StuntDll
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
                 int iX = 0;
                 int iY = 0;
-                if (argRult.Width <= iTiffWidth)
+                if (txtRect.Width <= iTiffWidth)
                 {
                     iX = 0;
-                    iY = (iTiffHeight - argRult.Height) / 2;
+                    iY = (iTiffHeight - txtRect.Height) / 2;
                 }
                 // The loop runs 45 steps past the text length, so the tail scrolls fully off the
                 // sign before the last frame is sent. If the background direction is not 0 or 1 in
@@ -333,7 +331,7 @@ namespace StuntDll
                         iTextSignPosition = iTextFullWidth;
                
 
-                    DrawTextBounds(g, font, text, cCol, argRult.X, argRult.Y,
+                    DrawTextBounds(g, font, text, cCol, txtRect.X, txtRect.Y,
                         iX + bmp.Width - iTextSignPosition, iY, StringFormatFlags.FitBlackBox);
                     if (TextSignPosition + iMoveCount > iTextFullWidth + 45)
                         ProFinalFlag = true;
@@ -375,27 +373,26 @@ namespace StuntDll
                 return;
             }
 
-            Rectangle argRult = new Rectangle(0, 0, 100, 100);
-            argRult = GetTextBounds(font, text, StringFormatFlags.DirectionVertical);
+            Rectangle txtRect = GetTextBounds(font, text, StringFormatFlags.DirectionVertical);
             if (bmp != null)
             {
                 bmp.Dispose();
             }
             // In vertical mode the text height plays the role of the scroll length, and the sign
             // height replaces the sign width used in the horizontal version.
-            int iTextFullWidth = argRult.Height;
-            if (argRult.Height <= iTiffHeight)
+            int iTextFullWidth = txtRect.Height;
+            if (txtRect.Height <= iTiffHeight)
             {
                 iTextFullWidth = iTiffHeight;
                 bmp = new Bitmap(iTiffWidth, iTiffHeight);
             }
             else
             {
-                float iGrayTimes = (float)argRult.Height / (float)iTiffHeight;
+                float fTextTimes = (float)txtRect.Height / iTiffHeight;
 
                 if (fLedSignSize <= 9216)   //** <= 96*96
                 {
-                    if (iGrayTimes > 12)
+                    if (fTextTimes > 12)
                     {
                         ProcessCallBackMessage(1);
                         return;
@@ -404,7 +401,7 @@ namespace StuntDll
                 else if (fLedSignSize > 9216 && fLedSignSize <= 15360) // >96*96 && <= 96*160
                 {
                     iMoveCount += 1;
-                    if (iGrayTimes > 6)
+                    if (fTextTimes > 6)
                     {
                         ProcessCallBackMessage(1);
                         return;
@@ -413,16 +410,16 @@ namespace StuntDll
                 else // >96*160
                 {
                     iMoveCount += 2;
-                    if (iGrayTimes > 3)
+                    if (fTextTimes > 3)
                     {
                         ProcessCallBackMessage(1);
                         return;
                     }
                 }
 
-                iTextFullWidth = argRult.Height;
+                iTextFullWidth = txtRect.Height;
                 // Long vertical text gets a bitmap as wide as the text and as tall as the sign.
-                bmp = new Bitmap(argRult.Width, iTiffHeight);
+                bmp = new Bitmap(txtRect.Width, iTiffHeight);
             }
             GradientBkStunt gbkStunt = new GradientBkStunt();
             using (Graphics g = Graphics.FromImage(bmp))
@@ -432,11 +429,11 @@ namespace StuntDll
                 g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.SingleBitPerPixelGridFit;
                 int iX = 0;
                 int iY = 0;
-                if (argRult.Height <= iTiffHeight)
+                if (txtRect.Height <= iTiffHeight)
                 {
                     // Text that fits is centred across the sign width, and the scroll runs along Y
                     // only.
-                    iX = (iTiffWidth - argRult.Width) / 2;
+                    iX = (iTiffWidth - txtRect.Width) / 2;
                     iY = 0;
                 }
                 ProFinalFlag = false;
@@ -478,7 +475,7 @@ namespace StuntDll
                     int iTextSignPosition = TextSignPosition;
                     if (iTextSignPosition > iTextFullWidth)
                         iTextSignPosition = iTextFullWidth;
-                    DrawTextBounds(g, font, text, cCol, argRult.X, argRult.Y,
+                    DrawTextBounds(g, font, text, cCol, txtRect.X, txtRect.Y,
                         iX, iY+bmp.Height-iTextSignPosition, StringFormatFlags.DirectionVertical);
                     if (TextSignPosition + iMoveCount > iTextFullWidth + 45)
                         ProFinalFlag = true;
