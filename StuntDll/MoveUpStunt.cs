@@ -296,7 +296,7 @@ namespace StuntDll
                 return;
             }
 
-            Rectangle r2 = this.GetTextBounds(font, text, StringFormatFlags.FitBlackBox);
+            Rectangle txtRect = this.GetTextBounds(font, text, StringFormatFlags.FitBlackBox);
          
 
             // The previous frame bitmap is disposed here, so a listener that kept a reference from
@@ -310,16 +310,16 @@ namespace StuntDll
                // A text that fits the sign width is drawn on a sign-sized bitmap; a wider text
                // gets a bitmap the size of its own bounds, so frames are then larger than the
                // sign.
-               if (r2.Width <= iTiffWidth)
+               if (txtRect.Width <= iTiffWidth)
                 {                 
                     bmp = new Bitmap(iTiffWidth, iTiffHeight);
                 }
                 else
                 {                 
-                    bmp = new Bitmap(r2.Width, r2.Height);              
+                    bmp = new Bitmap(txtRect.Width, txtRect.Height);              
                 }
 
-            GradientBkStunt GBkGBkStunt = new GradientBkStunt();
+            GradientBkStunt gbkStunt = new GradientBkStunt();
          
             using (Graphics g = Graphics.FromImage(bmp))
             {
@@ -327,15 +327,15 @@ namespace StuntDll
                 g.InterpolationMode = InterpolationMode.HighQualityBilinear;
                 g.TextRenderingHint = TextRenderingHint.SingleBitPerPixelGridFit;
 
-                    int signHeigh = r2.Height;
+                    int signHeigh = txtRect.Height;
                     int TextPosY = 0;
                     int TextPosX = 0;
-                    if (r2.Width <= iTiffWidth)
+                    if (txtRect.Width <= iTiffWidth)
                     {
                         // Centring offsets; with a 192 by 32 sign and text bounds of 100 by 20
                         // this gives X 46 and Y 6.
-                        TextPosX = (iTiffWidth - r2.Width) / 2;
-                        TextPosY = (iTiffHeight - r2.Height) / 2;
+                        TextPosX = (iTiffWidth - txtRect.Width) / 2;
+                        TextPosY = (iTiffHeight - txtRect.Height) / 2;
                         signHeigh = iTiffHeight;
                     }
 
@@ -357,11 +357,11 @@ namespace StuntDll
                     {
                         if (iBkDirection == 0)
                         {
-                            GBkGBkStunt.DrawBkAnimate(g, 0, bmp.Width, bmp.Height);
+                            gbkStunt.DrawBkAnimate(g, 0, bmp.Width, bmp.Height);
                         }
                         else if (iBkDirection == 1)
                         {
-                            GBkGBkStunt.DrawBkAnimate(g, 2, bmp.Width, bmp.Height);
+                            gbkStunt.DrawBkAnimate(g, 2, bmp.Width, bmp.Height);
                         }
                         else
                         {
@@ -391,7 +391,6 @@ namespace StuntDll
                     }
 
                     Color crTxt = this.GetColorFromPosition(iFontColType, cFontCol);
-                    Rectangle rtTextPos = new Rectangle(0, 0, bmp.Width, bmp.Height);
                     int iSignPosition = this.TextSignPosition;
 
                     //// up t center stay
@@ -408,7 +407,7 @@ namespace StuntDll
 
                     // The measured bounds origin is passed so DrawTextBounds can shift the path
                     // back and place its top-left at the centred position plus the scroll offset.
-                    DrawTextBounds(g, font, text, crTxt, r2.X, r2.Y, (int)TextPosX, iSignPosition + TextPosY, StringFormatFlags.FitBlackBox);
+                    DrawTextBounds(g, font, text, crTxt, txtRect.X, txtRect.Y, TextPosX, iSignPosition + TextPosY, StringFormatFlags.FitBlackBox);
                     
                   
                
@@ -464,7 +463,7 @@ namespace StuntDll
 
             // Vertical direction makes the text run top to bottom, which is what is measured and
             // drawn for portrait signs.
-            Rectangle r2 = this.GetTextBounds(font, text, StringFormatFlags.DirectionVertical);
+            Rectangle txtRect = this.GetTextBounds(font, text, StringFormatFlags.DirectionVertical);
           
 
             if (bmp != null)
@@ -473,16 +472,16 @@ namespace StuntDll
               
             }
 
-            if (r2.Height <= iTiffHeight)
+            if (txtRect.Height <= iTiffHeight)
             {
                 bmp = new Bitmap(iTiffWidth, iTiffHeight);
             }
             else
             {
-                bmp = new Bitmap(r2.Width,  r2.Height);
+                bmp = new Bitmap(txtRect.Width,  txtRect.Height);
             }
 
-            GradientBkStunt GBkGBkStunt = new GradientBkStunt(); 
+            GradientBkStunt gbkStunt = new GradientBkStunt(); 
             using (Graphics g = Graphics.FromImage(bmp))
             {
                 g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
@@ -494,10 +493,10 @@ namespace StuntDll
                     int signHeigh = bmp.Width;
                     int TextPosY = 0;
                     int TextPosX = 0;
-                    if (r2.Height <= iTiffHeight)
+                    if (txtRect.Height <= iTiffHeight)
                     {
-                        TextPosX = (iTiffWidth - r2.Width) / 2;
-                        TextPosY = (iTiffHeight - r2.Height) / 2;
+                        TextPosX = (iTiffWidth - txtRect.Width) / 2;
+                        TextPosY = (iTiffHeight - txtRect.Height) / 2;
                     }
 
             this.TextSignPosition = signHeigh * 2;
@@ -514,11 +513,11 @@ namespace StuntDll
                     {
                         if (iBkDirection == 0)
                         {
-                            GBkGBkStunt.DrawBkAnimate(g, 0, bmp.Width, bmp.Height);
+                            gbkStunt.DrawBkAnimate(g, 0, bmp.Width, bmp.Height);
                         }
                         else if (iBkDirection == 1)
                         {
-                            GBkGBkStunt.DrawBkAnimate(g, 2, bmp.Width, bmp.Height);
+                            gbkStunt.DrawBkAnimate(g, 2, bmp.Width, bmp.Height);
                         }
                         else
                         {
@@ -546,7 +545,6 @@ namespace StuntDll
                     }
 
                     Color crTxt = this.GetColorFromPosition(iFontColType, cFontCol);
-                    Rectangle rtTextPos = new Rectangle(0, 0, bmp.Width, bmp.Height);
                     int iSignPosition = this.TextSignPosition;
 
                     //// up t center stay
@@ -563,7 +561,7 @@ namespace StuntDll
 
                     // The scroll offset is applied to X here, so the text enters from the right,
                     // holds in the centre and leaves to the left.
-                    DrawTextBounds(g, font, text, crTxt, r2.X , r2.Y, iSignPosition + TextPosX, (int) TextPosY  , StringFormatFlags.DirectionVertical);
+                    DrawTextBounds(g, font, text, crTxt, txtRect.X , txtRect.Y, iSignPosition + TextPosX, TextPosY, StringFormatFlags.DirectionVertical);
                     
                     
                
