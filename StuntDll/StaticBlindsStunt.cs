@@ -196,18 +196,18 @@ namespace StuntDll
 
             SizeF layoutSize = new SizeF(5000, 5000);
             g.MeasureCharacterRanges(text, font, new RectangleF(0, 0, layoutSize.Width, layoutSize.Height), stringFormat);
-            GraphicsPath gpmtemple = new GraphicsPath();
-            gpmtemple.AddString(text,
+            GraphicsPath gPath = new GraphicsPath();
+            gPath.AddString(text,
                              font.FontFamily,
                              (int) font.Style,
                              font.Size, Point.Round(bPoint), stringFormat);
-            RectangleF textRect = gpmtemple.GetBounds();
+            RectangleF textRect = gPath.GetBounds();
             g.SmoothingMode = SmoothingMode.HighQuality;
             // The text is filled as a path rather than drawn with DrawString, so it takes the
             // smoothing mode set just above.
             using (SolidBrush brush = new SolidBrush(crText))
-                g.FillPath(brush, gpmtemple);
-            gpmtemple.Dispose();
+                g.FillPath(brush, gPath);
+            gPath.Dispose();
             stringFormat.Dispose();
             g.SmoothingMode = SmoothingMode.Default;
         }
@@ -236,21 +236,21 @@ namespace StuntDll
             int interval = 67;
             #region 滚动速度与间隔时间换算关系
             //换算关系
-            int iSpeeValue = 1;
+            int iSpeedValue = 1;
 
             // Speeds 0 to 17 keep a one-pixel step and shorten the frame delay by 3 ms per level,
             // so speed 0 gives 67 and speed 10 gives 37. Speeds 18 and 19 raise the step to 2 or 3
             // and drop the delay to 1. Any other speed returns before anything is drawn or sent.
             if (imovSpeed >= 0 && imovSpeed < 18)
             {
-                iSpeeValue = 1;
+                iSpeedValue = 1;
 
                 interval = 67 - imovSpeed * 3;
 
             }
             else if (imovSpeed == 18 || imovSpeed == 19)
             {
-                iSpeeValue = imovSpeed - 16;
+                iSpeedValue = imovSpeed - 16;
 
                 interval = 1;
 
@@ -383,7 +383,7 @@ namespace StuntDll
 
                 // Each frame advances by j pixels, and blinds strips are j pixels thick. j is 2
                 // for speeds 0 to 17, 3 for speed 18 and 4 for speed 19.
-                int j = iSpeeValue+1;
+                int j = iSpeedValue+1;
 
                 //进行动画的操作
                 Graphics top = Graphics.FromImage(bitmap);
@@ -581,18 +581,18 @@ namespace StuntDll
             int interval = 67;
             #region 滚动速度与间隔时间换算关系
             //换算关系
-            int iSpeeValue = 1;
+            int iSpeedValue = 1;
 
             if (imovSpeed >= 0 && imovSpeed < 18)
             {
-                iSpeeValue = 1;
+                iSpeedValue = 1;
 
                 interval = 67 - imovSpeed * 3;
 
             }
             else if (imovSpeed == 18 || imovSpeed == 19)
             {
-                iSpeeValue = imovSpeed - 16;
+                iSpeedValue = imovSpeed - 16;
 
                 interval = 1;
 
@@ -713,7 +713,7 @@ namespace StuntDll
                         break;
                 }
 
-                int j = iSpeeValue + 1;
+                int j = iSpeedValue + 1;
 
                 //进行动画的操作
                 Graphics top = Graphics.FromImage(bitmap);
