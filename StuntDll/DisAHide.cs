@@ -175,13 +175,13 @@ namespace StuntDll
             int iAlphaVal = 0;
 
             int SpeedFrames = 67;
-            int SpeedDelay = 1;
+            int SpeedStep = 1;
 
             //Dissappear-MovWith
-            //Set SpeedFrame and SpeedDelay-Points
+            //Set SpeedFrame and SpeedStep-Points
             if ((imovSpeed >= 0) && (imovSpeed < 18))//--From Slow to Tori(Bul.Spe) 0-17
             {
-                SpeedDelay = 1;
+                SpeedStep = 1;
                 // Speeds 0 to 17 map to a speed value of 67 down to 16 (for example 5 gives 67 -
                 // 15 = 52), one position per frame.
                 SpeedFrames = 67 - (imovSpeed * 3);
@@ -190,7 +190,7 @@ namespace StuntDll
             {
                 // Speeds 18 and 19 skip positions instead, stepping 2 or 3 per frame with a speed
                 // value of 1.
-                SpeedDelay = (imovSpeed - 16);
+                SpeedStep = (imovSpeed - 16);
                 SpeedFrames = 1;
             }
             else if ((imovSpeed < 0) || (imovSpeed > 19))//--Invalid Value
@@ -244,7 +244,7 @@ namespace StuntDll
                 // final flag clear.
                 ProFinalFlag = false;
                 
-                // Frames are numbered 0 to 75 and advance by SpeedDelay, so speed 0 to 17 sends 76
+                // Frames are numbered 0 to 75 and advance by SpeedStep, so speed 0 to 17 sends 76
                 // frames and speed 19 sends 26 (0, 3, ..., 75).
                 while (TextSignPosition <= SpeedFinalFramesCount)
                 {
@@ -314,14 +314,14 @@ namespace StuntDll
 
                     // The final flag is raised on the last frame, the one whose next step would
                     // pass 75.
-                    if (TextSignPosition + SpeedDelay > SpeedFinalFramesCount)
+                    if (TextSignPosition + SpeedStep > SpeedFinalFramesCount)
                         ProFinalFlag = true;
 
                     // The same bmp instance is passed every frame and redrawn on the next pass, so
                     // a caller that keeps a frame must copy it before returning.
                     SendImage(bmp, TextSignPosition, ProFinalFlag, SpeedFrames);
 
-                    TextSignPosition += SpeedDelay;
+                    TextSignPosition += SpeedStep;
 
                 }
             }
@@ -333,18 +333,18 @@ namespace StuntDll
             int iAlphaVal = 0;
 
             int SpeedFrames = 67;
-            int SpeedDelay = 1;
+            int SpeedStep = 1;
 
             //Dissappear-MovWith
-            //Set SpeedFrame and SpeedDelay-Points
+            //Set SpeedFrame and SpeedStep-Points
             if ((imovSpeed >= 0) && (imovSpeed < 18))//--From Slow to Tori(Bul.Spe) 0-17
             {
-                SpeedDelay = 1;
+                SpeedStep = 1;
                 SpeedFrames = 67 - (imovSpeed * 3);
             }
             else if ((imovSpeed == 18) || (imovSpeed == 19))//--From Tori(Bul.Spe) to Fast 18,19
             {
-                SpeedDelay = (imovSpeed - 16);
+                SpeedStep = (imovSpeed - 16);
                 SpeedFrames = 1;
             }
             else if ((imovSpeed < 0) || (imovSpeed > 19))//--Invalid Value
@@ -447,12 +447,12 @@ namespace StuntDll
                         iWidthOffset, iHeightOffset, StringFormatFlags.DirectionVertical);
 
 
-                    if (TextSignPosition + SpeedDelay > SpeedFinalFramesCount)
+                    if (TextSignPosition + SpeedStep > SpeedFinalFramesCount)
                         ProFinalFlag = true;
 
                     SendImage(bmp, TextSignPosition, ProFinalFlag, SpeedFrames);
 
-                    TextSignPosition += SpeedDelay;
+                    TextSignPosition += SpeedStep;
 
                 }
 
