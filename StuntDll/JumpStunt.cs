@@ -280,7 +280,7 @@ namespace StuntDll
 
             Neon neon = new Neon();
 
-            int x = 0;
+            int iNeonRet = 0;
 
 
 
@@ -325,9 +325,9 @@ namespace StuntDll
                             // Once NeonStunt returns -1, the light effect is no longer drawn for
                             // the rest of this call, and the frames show only the plain or image
                             // background.
-                            if (x != -1)
+                            if (iNeonRet != -1)
                             {
-                                x = neon.NeonStunt(g, iNeonType, new Point(bmp.Width, bmp.Height), Color.Black);
+                                iNeonRet = neon.NeonStunt(g, iNeonType, new Point(bmp.Width, bmp.Height), Color.Black);
                             }
                         }
                         else if (iBkDirection == 1)
@@ -342,9 +342,9 @@ namespace StuntDll
                             }
                             // Direction 1 always uses light type 1, whatever iNeonType holds. It
                             // stops once NeonStunt returns 2.
-                            if (x != 2)
+                            if (iNeonRet != 2)
                             {
-                                x = neon.NeonStunt(g, 1, new Point(bmp.Width, bmp.Height), Color.Black);
+                                iNeonRet = neon.NeonStunt(g, 1, new Point(bmp.Width, bmp.Height), Color.Black);
                             }
                         }
                     }
@@ -446,7 +446,7 @@ namespace StuntDll
 
             Neon neon = new Neon();
 
-            int x = 0;
+            int iNeonRet = 0;
 
             using (Graphics g = Graphics.FromImage(bmp))
             {
@@ -482,9 +482,9 @@ namespace StuntDll
 
                             // Once NeonStunt returns -1, the light effect stops for the remaining
                             // frames of this call.
-                            if (x != -1)
+                            if (iNeonRet != -1)
                             {
-                                x = neon.NeonStunt(g, iNeonType, new Point(bmp.Width, bmp.Height), Color.Black);
+                                iNeonRet = neon.NeonStunt(g, iNeonType, new Point(bmp.Width, bmp.Height), Color.Black);
                             }
                         }
                         else if (iBkDirection == 1)
@@ -499,9 +499,9 @@ namespace StuntDll
                             }
                             // Light type 1 is fixed for direction 1, and it stops once NeonStunt
                             // returns 2.
-                            if (x != 2)
+                            if (iNeonRet != 2)
                             {
-                                x = neon.NeonStunt(g, 1, new Point(bmp.Width, bmp.Height), Color.Black);
+                                iNeonRet = neon.NeonStunt(g, 1, new Point(bmp.Width, bmp.Height), Color.Black);
                             }
 
                         }
