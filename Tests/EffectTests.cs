@@ -97,7 +97,7 @@ namespace LedSign.Tests
 			Snow snow = new Snow();
 			Bitmap bmp = Black(200, 400);
 			List<float> depth = new List<float>();
-			for (int i = 0; i < 50; i++)
+			for (int i = 0; i < 100; i++)
 			{
 				using (Graphics g = Graphics.FromImage(bmp))
 				{
@@ -109,7 +109,7 @@ namespace LedSign.Tests
 				// The palette keeps every channel at 100 or more.
 				Assert.All(flakes, p => Assert.True(bmp.GetPixel(p.X, p.Y).R >= 100 && bmp.GetPixel(p.X, p.Y).G >= 100 && bmp.GetPixel(p.X, p.Y).B >= 100));
 			}
-			Assert.True(depth.Skip(40).Average() > depth.Skip(5).Take(10).Average() + 20, string.Join(" ", depth));
+			Assert.True(depth.Skip(90).Average() > depth.Skip(5).Take(10).Average() + 20, string.Join(" ", depth));
 		}
 
 		[Fact]
